@@ -1,0 +1,79 @@
+using UnityEngine;
+
+/// <summary>
+/// One-shot item: a ball passing through its trigger hits every live block in its row, then it
+/// disappears on the next move down.
+/// </summary>
+public class RowHitBlock : CBlock
+{
+    private bool isHit;
+
+    public override void SetInfo()
+    {
+        isHit = false;
+        life = 1;
+    }
+
+    public override void Undo(int life)
+    {
+        isHit = false;
+    }
+
+    public override void HitBlock()
+    {
+    }
+
+    public override void OnCollistion(Collision2D collision)
+    {
+    }
+
+    public override void OnTrigger(Collider2D collider)
+    {
+        isHit = true;
+
+        CBlock _block = null;
+
+        int startIdx = (this.Height + 5) * GameManager.Instance.Width + x;
+        // Rounds down to the first slot of this row, e.g. with Width 11, index 25 gives 22.
+        int currentIdx = startIdx - (startIdx % GameManager.Instance.Width);
+        // Covers a fixed 11 slots from the row start.
+        for(int i = currentIdx; i < currentIdx + 11; ++i)
+        {
+            _block = GameManager.Instance.Slots[i].Block;
+            if(_block == null)
+            {
+                continue;
+            }
+            if(this == _block)
+            {
+                continue;
+            }
+            if(_block.IsRemove)
+            {
+                continue;
+            }
+            _block.OnCollistion(null);
+        }
+        GameObject ItemLine = ObjectPoolManager.Instance.GetObject("ItemLine");
+        ItemLine.transform.position = myTransform.position;
+        ItemLine.transform.localEulerAngles = Vector3.zero;
+    }
+
+    public override void MoveDown()
+    {
+        if(isHit)
+        {
+            isRemove = true;
+            GameManager.Instance.RemoveBlock(this);
+        }
+        else
+        {
+            base.MoveDown();
+            if(Height == -5)
+            {
+                isRemove = true;
+                GameManager.Instance.RemoveBlock(this);
+            }
+        }
+    }
+}
