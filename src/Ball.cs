@@ -101,7 +101,7 @@ public class Ball : MonoBehaviour
         tmp.y = Mathf.Abs(tmp.y);
         rigidbody.velocity = tmp.normalized * speed;
     }
-    public void MoveToEndPoint(Vector3 pos, System.Action callback)
+    public void MoveToEndPoint(Vector3 pos, System.Action callback = null)
     {
         coroutine = StartCoroutine(CoMoveToEndPoint(pos, callback));
     }

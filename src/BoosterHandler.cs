@@ -105,7 +105,7 @@ public class BoosterHandler : MonoBehaviour
 			return;
 		}
 
-		if(GameManager.Instance.State != GameManager.STATE.PLAY)
+		if(GameManager.Instance.State != GameManager.STATE.CAN_INPUT)
 		{
 			return;
 		}

@@ -1,4 +1,5 @@
 using Alpha;
+using BNB;
 using UnityEngine;
 
 public class BoxBlock : CBlock

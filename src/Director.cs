@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PriveLio.Context;
 using PriveLio;
 using PriveLio.Store;
 using System;
@@ -26,7 +25,7 @@ public class Director : MonoBehaviour
     void SetABTest()
     {
         string set;
-        if (BMPlatform.isFirstRun)
+        if (Context.BMPlatform.isFirstRun)
         {
             var random = new Alpha.MSRandom();
             int n = random.GetUniqueIndex(10);
@@ -69,7 +68,7 @@ public class Director : MonoBehaviour
             AdManager.Run(AdManager.Option.DEFAULT_DONT_AD_PLAYER);
 
             // First run only: interstitials are skipped for 60 * 3 = 180.
-            if (BMPlatform.isFirstRun)
+            if (Context.BMPlatform.isFirstRun)
                 AdManager.SkipInterstitial(60 * 3);
         }
         else
@@ -79,7 +78,7 @@ public class Director : MonoBehaviour
 
         Alpha.APPageManager.Transition = new FadeTransition(1f);
 
-        if (BMPlatform.isFirstRun)
+        if (Context.BMPlatform.isFirstRun)
         {
             UpdatePopup.CheckUpdatePopup();
             // First run goes straight into the first level, so levels[0] must exist.

@@ -2,6 +2,7 @@ using UnityEngine;
 using Alpha;
 using UnityEngine.UI;
 using System.IO;
+using Data;
 
 
 public class EditPage : APPageHandler

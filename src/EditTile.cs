@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using Data;
 
 public class EditTile : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Data;
 
 /// <summary>
 /// Builds and resizes the edit grid: tileList holds width*height EditTiles row-major from the

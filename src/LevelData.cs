@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using ProtoBuf;
 
+namespace Data
+{
 /// <summary>
 /// Proto field numbers are the wire identity, so they must not be renumbered or reused. key and
 /// index use 100 and 99.
@@ -79,4 +81,5 @@ public class LevelData : ContextHolder<LevelData.Record>
     }
 
 
+}
 }

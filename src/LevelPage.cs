@@ -56,8 +56,8 @@ public class LevelPage : APPageHandler
         LevelWidget w = null;
         // Only whole rows are built, so when the level count is not a multiple of five, the last
         // one to four levels get no widget.
-        int remainLevel = DataContainer<Root>.Data.pack.levels.Count % width;
-        int totalLevel = DataContainer<Root>.Data.pack.levels.Count - remainLevel;
+        int remainLevel = DataContainer<Data.Root>.Data.pack.levels.Count % width;
+        int totalLevel = DataContainer<Data.Root>.Data.pack.levels.Count - remainLevel;
 
         int x = 0;
         int y = 0;
@@ -83,14 +83,14 @@ public class LevelPage : APPageHandler
                 int index2 = i;
                 if (i / width % 2 == 0)
                 {
-                    w.Init(i, i, DataContainer<Root>.Data.pack.levels[index2]);
+                    w.Init(i, i, DataContainer<Data.Root>.Data.pack.levels[index2]);
                 }
                 else
                 {
                     // Odd rows run right to left, so the grid snakes. With width 5 and i = 7
                     // (column 2): 7 + (5 - 2) - (2 + 1) = 7, and i = 5 (column 0) maps to 9.
                     index2 = i + (width - (i % width)) - ((i % width) + 1);
-                    w.Init(i, index2, DataContainer<Root>.Data.pack.levels[index2]);
+                    w.Init(i, index2, DataContainer<Data.Root>.Data.pack.levels[index2]);
                 }
                 widgets.Add(w);
             }
@@ -105,7 +105,7 @@ public class LevelPage : APPageHandler
         // from the bottom. It runs after the end of the frame so the content rect has its final
         // height. It divides by content height minus view height, which is zero when the content
         // fits the view.
-        float scrollValue = cellDistance * ((float)(DataContainer<Root>.Data.gameData.record.currentLevelIndex / width) - 2.5f) / (scrollRect.content.rect.height - viewHeight);
+        float scrollValue = cellDistance * ((float)(DataContainer<Data.Root>.Data.gameData.record.currentLevelIndex / width) - 2.5f) / (scrollRect.content.rect.height - viewHeight);
         // The height of one row in normalized scroll units, used by OnValueChanged as its reset
         // threshold.
         levelHeight = cellDistance / (scrollRect.content.rect.height - viewHeight);

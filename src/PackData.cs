@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 
+namespace Data
+{
 /// <summary>
 /// Only [Serializable]. The levels list starts empty, never null.
 /// </summary>
@@ -12,4 +14,5 @@ public class PackData
     {
         levels = new List<LevelData>();
     }
+}
 }

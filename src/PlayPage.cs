@@ -108,9 +108,9 @@ public class PlayPage : APPageHandler
         // The next level is clamped to the last level, so clearing the final level keeps "next" on
         // that same level.
         int nextIndex = currentLevelData.index + 1;
-        if (nextIndex >= DataContainer<Root>.Data.pack.levels.Count)
+        if (nextIndex >= DataContainer<Data.Root>.Data.pack.levels.Count)
         {
-            nextIndex = DataContainer<Root>.Data.pack.levels.Count - 1;
+            nextIndex = DataContainer<Data.Root>.Data.pack.levels.Count - 1;
         }
 
         // Read before the record is updated, so it tells whether this level was already cleared
@@ -121,9 +121,9 @@ public class PlayPage : APPageHandler
         {
             // Progress only moves forward, and the best star count is kept. Both records are saved
             // only on a clear.
-            if(DataContainer<Root>.Data.gameData.record.currentLevelIndex < nextIndex)
+            if(DataContainer<Data.Root>.Data.gameData.record.currentLevelIndex < nextIndex)
             {
-                DataContainer<Root>.Data.gameData.record.currentLevelIndex = nextIndex;
+                DataContainer<Data.Root>.Data.gameData.record.currentLevelIndex = nextIndex;
             }
             currentLevelData.record.isClear = isClear;
             if(currentLevelData.record.starCount < starCount)
@@ -131,7 +131,7 @@ public class PlayPage : APPageHandler
                 currentLevelData.record.starCount = starCount;
             }
             currentLevelData.SaveContext();
-            DataContainer<Root>.Data.gameData.SaveContext();
+            DataContainer<Data.Root>.Data.gameData.SaveContext();
         }
 
         // The stage event ends before the result popup opens, so the replay branch below can start
@@ -149,7 +149,7 @@ public class PlayPage : APPageHandler
                 {
                     if (message.Equals("next"))
                     {
-                        currentLevelData = DataContainer<Root>.Data.pack.levels[nextIndex];
+                        currentLevelData = DataContainer<Data.Root>.Data.pack.levels[nextIndex];
                     }
                     else if (message.Equals("close"))
                     {
@@ -190,7 +190,7 @@ public class PlayPage : APPageHandler
     {
         // Pause and store are blocked during the tutorial and whenever the game is not IDLE.
         if (GameManager.Instance.tutorialHandler.IsTutorial) return;
-        if (GameManager.Instance.State != GameManager.GameState.IDLE) return;
+        if (GameManager.Instance.State != GameManager.STATE.CAN_INPUT) return;
 
         APSound.Play("btn");
         APPopupManager.Show(nameof(PlaySettingPopup), this,
@@ -220,7 +220,7 @@ public class PlayPage : APPageHandler
     public void OnClickStore()
     {
         if (GameManager.Instance.tutorialHandler.IsTutorial) return;
-        if (GameManager.Instance.State != GameManager.GameState.IDLE) return;
+        if (GameManager.Instance.State != GameManager.STATE.CAN_INPUT) return;
 
         APSound.Play("btn");
         APPopupManager.Show(nameof(StorePopup), this, delegate (object p)
@@ -239,7 +239,7 @@ public class PlayPage : APPageHandler
         {
             return;
         }
-        if(GameManager.Instance.State != GameManager.GameState.IDLE)
+        if(GameManager.Instance.State != GameManager.STATE.CAN_INPUT)
         {
             return;
         }

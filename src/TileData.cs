@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 using ProtoBuf;
 
+namespace Data
+{
 [Serializable]
 [ProtoContract]
 public class TileData
@@ -25,4 +27,5 @@ public class TileData
         this.type = type;
         this.life = life;
     }
+}
 }

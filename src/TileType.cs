@@ -21,4 +21,10 @@ public enum TileType
     BOMB,
     BALLADD,
     BOOSTER,
+    WALL_LIFE,
+    SPRING,
+    MEETING,
+    CHANGED,
+    ONEWAY,
+    BAN,
 }
