@@ -210,7 +210,10 @@ namespace Example
             MethodInfo method = null;
             if (type != null)
             {
-                method = Pick(type, name, args, BindingFlags.Static);
+                // 정적 메서드는 게임 자신의 클래스만: 스탠드인(지갑, 결제, PlayerPrefs)은 입력으로 닿지 않는다.
+                // (Deliberate: typed commands never reach the wallet, billing or saved settings; a test grants
+                // coins by its own call, PriveLio.Wallet.Gain.)
+                if (Scenes.IsGameType(type)) method = Pick(type, name, args, BindingFlags.Static);
                 if (method == null)
                 {
                     instance = Target(target, null);
@@ -238,7 +241,8 @@ namespace Example
 
         static MethodInfo Pick(Type t, string name, string[] args, BindingFlags kind)
         {
-            var flags = kind | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+            // Unity 가 버튼에 잇는 처리기처럼 public 메서드만
+            var flags = kind | BindingFlags.Public | BindingFlags.FlattenHierarchy;
             foreach (var m in t.GetMethods(flags))
             {
                 if (m.Name != name || m.IsGenericMethodDefinition) continue;
@@ -259,6 +263,7 @@ namespace Example
             int dot = spec.LastIndexOf('.');
             string target = spec.Substring(0, dot), name = spec.Substring(dot + 1);
             var obj = Target(target, name);
+            if (!(obj is Selectable)) throw new ArgumentException(target + " is not a control");
             var t = obj.GetType();
             var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (p != null) p.SetValue(obj, Convert(value, p.PropertyType));

@@ -2,6 +2,7 @@
 // 명령을 돌려 화면 글과 서비스 출력을 읽는다.
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -61,12 +62,10 @@ namespace Tests
             if (!ExpectErrors && errors.Length > 0) throw new AggregateException("script errors", errors);
         }
 
-        static string FindAssets()
+        // 이 파일이 있는 tests/ 옆의 Assets (빌드 출력이 어디에 있든)
+        static string FindAssets([CallerFilePath] string here = "")
         {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-                if (File.Exists(Path.Combine(dir.FullName, "src", "Game.csproj")))
-                    return Path.Combine(dir.FullName, "Assets");
-            throw new DirectoryNotFoundException("checkout not found");
+            return Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(here)), "Assets");
         }
 
         static void CopyDir(string from, string to)

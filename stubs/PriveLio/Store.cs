@@ -54,8 +54,6 @@ namespace PriveLio.Store
 {
     public static class UncleBill
     {
-        const string KeyRich = "PriveLio.UncleBill.Rich";
-
         /// <summary>
         /// Test switch only: the game never sets it. When true, AskForBuy answers paid. It is
         /// cleared by Host.Reset.
@@ -64,25 +62,19 @@ namespace PriveLio.Store
 
         static UncleBill()
         {
-            Host.Resetting += () => AnswerPaid = false;
+            Host.Resetting += () => { AnswerPaid = false; IsRich = false; };
         }
 
-        /// <summary>True once a purchase has been paid on this device (never, unless a test set AnswerPaid).</summary>
-        public static bool IsRich
-        {
-            get { return PlayerPrefs.GetInt(KeyRich, 0) == 1; }
-        }
+        /// <summary>True once a purchase has been paid in this run (never, unless a test set AnswerPaid).
+        /// Kept in memory only, so no saved setting can make a player paid.</summary>
+        public static bool IsRich { get; private set; }
 
         /// <summary>Answers at once: unpaid (false), or paid when AnswerPaid is set.</summary>
         public static void AskForBuy(string priceId, bool consumable, Action<bool> callback)
         {
             bool paid = AnswerPaid;
             Debug.Log(string.Format("[Store] buy {0} ({1}): {2}", priceId, consumable ? "consumable" : "non-consumable", paid ? "paid" : "unpaid"));
-            if (paid)
-            {
-                PlayerPrefs.SetInt(KeyRich, 1);
-                PlayerPrefs.Save();
-            }
+            if (paid) IsRich = true;
             callback(paid);
         }
     }
