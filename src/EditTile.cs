@@ -95,9 +95,9 @@ public class EditTile : MonoBehaviour
     {
         if (deltaTime >= 0.2f)
         {
-            deltaTime = 0.0f;
             if (Input.GetMouseButton(0))
             {
+                deltaTime = 0.0f;
                 // Left-click on a removed tile restores it as type 0, not as the selected type.
                 if (isRemove)
                 {

@@ -85,7 +85,7 @@ namespace Alpha
             {
                 enableBGM = value;
                 // Switching music off stops every tracked track with a fade.
-                if (!enableBGM) StopBGM(true);
+                if (!enableBGM) _StopBGM(true);
             }
         }
         private bool _EnableSFX { get; set; }
