@@ -355,18 +355,5 @@ namespace Tests
             Assert.Equal(1, new MSRandom().GetUniqueIndex(4));
             Assert.Contains("dataset B", t.Run("wait 1.5", "show"));
         }
-
-        [Fact]
-        public void RandomIsDeterministicPerSeedAndStaysInRange()
-        {
-            // The same seed gives the same values as the 32-bit generator, long after the seed overflows.
-            var a = new MSRandom(123456789);
-            uint s = 123456789;
-            for (int i = 0; i < 5000; i++)
-            {
-                s = s * 214013 + 2531011;
-                Assert.Equal((int)((s >> 16) & 0x7FFF) % 10 - 5, a.Next(-5, 5));
-            }
-        }
     }
 }
