@@ -18,7 +18,6 @@ namespace UnityEngine.Events
 
         public void AddListener(TAction call) { listeners.Add(call); }
         public void RemoveListener(TAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         protected TAction[] Calls() { return listeners.ToArray(); }
     }

@@ -147,7 +147,6 @@ namespace UnityEngine
             try
             {
                 Time.frameCount++;
-                Time.frameUnscaled = dt;
                 Time.frameDelta = dt * Time.timeScale;
                 Time.timeD += Time.frameDelta;
                 Time.unscaledD += dt;

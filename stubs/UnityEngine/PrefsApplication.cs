@@ -48,19 +48,12 @@ namespace UnityEngine
             return v == null ? defaultValue : int.Parse(v);
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            var v = Get(key, 'f');
-            return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Get(key, 's') ?? defaultValue;
         }
 
         public static void SetInt(string key, int value) { Set(key, 'i', value.ToString()); }
-        public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, 's', value ?? ""); }
 
         public static bool HasKey(string key) { return Data.ContainsKey(key); }
@@ -68,12 +61,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             if (Data.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Data.Clear();
-            Save();
         }
 
         public static void Save()
@@ -152,7 +139,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("[Warning] " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("[Error] " + message); }
     }
 }

@@ -10,23 +10,20 @@ namespace UnityEngine
         internal static double timeD;          // 누적 scaled 시간
         internal static double unscaledD;      // 누적 실제 시간
         internal static float frameDelta;      // 이번 프레임 scaled dt
-        internal static float frameUnscaled;
         internal static bool inFixed;
 
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
 
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
-        public static float unscaledDeltaTime { get { return frameUnscaled; } }
         public static float time { get { return (float)timeD; } }
-        public static float unscaledTime { get { return (float)unscaledD; } }
         public static float realtimeSinceStartup { get { return (float)unscaledD; } }
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
             timeD = unscaledD = 0;
-            frameDelta = frameUnscaled = 0;
+            frameDelta = 0;
             inFixed = false;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
@@ -37,10 +34,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Return = 13,
         Escape = 27,
-        Space = 32,
     }
 
     public static class Input
@@ -122,10 +116,7 @@ namespace UnityEngine
     public enum ScreenOrientation
     {
         Portrait = 1,
-        PortraitUpsideDown = 2,
         LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
     }
 
     /// <summary>화면 크기는 호스트가 정한다 (기본 720 x 1278, 세로).</summary>
