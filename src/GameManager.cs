@@ -837,13 +837,17 @@ public class GameManager : Alpha.Singleton<GameManager>
             }
             else
             {
-                // The first lander does not start CoStopBall. A one-ball launch only ends when
-                // moveballCount reaches zero here, and this branch never checks it.
+                // The first lander sets the end point; it also ends a one-ball launch.
                 --moveballCount;
                 ++returnedballCount;
                 endPoint = new Vector3(balls[g].GetTransform.position.x, balls[g].GetTransform.position.y, balls[g].GetTransform.position.z);
                 hasEndPoint = true;
                 UpdateBallCount(returnedballCount, 0);
+
+                if (moveballCount <= 0)
+                {
+                    StartCoroutine(CoStopBall());
+                }
             }
         }
     }

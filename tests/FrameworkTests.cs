@@ -158,6 +158,9 @@ namespace Tests
             APSound.ChangeVolume("start", 0.6f);
             t.Run("wait 0.4");
             Assert.Equal(0.6f, bgm.volume, 3);
+            APSound.StopBGM("start", false);                    // stopped by name, then played again
+            Assert.False(bgm.isPlaying);
+            bgm = APSound.PlayBGM("start", 0.8f);
             APSound.EnableBGM = false;                          // music off: fades out and stops
             Assert.True(bgm.isPlaying);
             t.Run("wait 0.4");
@@ -335,6 +338,9 @@ namespace Tests
             Assert.Equal((3, 0, 0), (n.Count, n[1].Count, n[2].Count));
             Assert.Equal("a\"b\\c\nA", n[0]["k"][0]["q"].Value);
             Assert.Equal("[{\"k\":[{\"q\":\"a\\\"b\\\\c\\nA\"}]}, [], {}]", n.ToString());
+            // Keys that need escaping, and the empty key, come back through ToJSON.
+            var keys = JSON.Parse(JSON.Parse("{\"say \\\"hi\\\"\":1,\"back\\\\slash\":\"v\",\"\":5}").ToJSON(0).ToString());
+            Assert.Equal((1, "v", 5, 3), (keys["say \"hi\""].AsInt, keys["back\\slash"].Value, keys[""].AsInt, keys.Count));
             foreach (var bad in new[] { "", "{", "{\"a\":1,}", "[1 2]", "{\"a\" 1}", "{a:1}", "\"open", "[1]]", "{\"a\":tru}" })
                 Assert.Throws<FormatException>(() => JSON.Parse(bad));
         }

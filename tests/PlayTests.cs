@@ -285,7 +285,7 @@ namespace Tests
         [Fact]
         public void SlotsRowsAndSpriteTiers()
         {
-            using var t = Open(Level(3, 3, (5, 2, 0, 12), (0, 1, 0, 3), (4, 0, 0, 6)));
+            using var t = Open(Level(3, 1, (5, 2, 0, 12), (0, 1, 0, 3), (4, 0, 0, 6)));   // one ball
             var gm = GameManager.Instance;
             Assert.Equal(143, gm.Slots.Count);
             var b = gm.Slots[55 + 2 * 11 + 5].Block;                               // slot = 55 + tile index
@@ -296,10 +296,10 @@ namespace Tests
             Assert.False(gm.IsExistUnderBlock(1, 1 + 5));
             Assert.Equal("obj_brick_3", Sprite(At(0, 1)));                          // 3 / 12 = 0.25
             Assert.Equal("obj_brick_6", Sprite(At(4, 0)));                          // 6 / 12 = 0.5
-            Turn(t);
+            Assert.Contains("state CAN_INPUT", Turn(t));                           // its landing ends the turn
             Assert.Same(b, gm.Slots[55 + 11 + 5].Block);
             Assert.Null(gm.Slots[55 + 2 * 11 + 5].Block);
-            Assert.Equal("obj_brick_12", Sprite(b));                               // 9 of 9: still the max
+            Assert.Equal("obj_brick_12", Sprite(b));                               // 11 of 11: still the max
 
             // life n of max 12 gives tier n (0 gives 1); a rate outside 0..1 gives 1
             for (int n = 0; n <= 12; n++) Assert.True(gm.GetSpriteIndex(n / 12f) == Math.Max(n, 1), $"{n}/12 -> {gm.GetSpriteIndex(n / 12f)}");

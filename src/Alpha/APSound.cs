@@ -125,6 +125,7 @@ namespace Alpha
         public static void StopBGM(string clipName, bool withFade = true)
         {
             Instance._StopBGM(clipName, withFade);
+            Instance.bgmDict.Remove(clipName);
         }
 
         public static AudioSource Play(string clipName, float volume = 1, bool loop = false)
@@ -174,8 +175,7 @@ namespace Alpha
             if (!_EnableBGM) return null; //if sound off
 
             var player = _Play(clipName, volume, loop);
-            // Add throws if this clip name is still tracked, and only the no-name StopBGM removes
-            // names from bgmDict.
+            // Add throws if this clip name is still tracked; both StopBGM forms remove names from bgmDict.
             bgmDict.Add(clipName, player);
             return player;
         }

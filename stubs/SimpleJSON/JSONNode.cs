@@ -236,6 +236,20 @@ public class JSONArray : JSONNode
         m_List.Add(aItem);
     }
 
+    public override JSONNode Remove(int aIndex)
+    {
+        if (aIndex < 0 || aIndex >= m_List.Count)
+            return null;
+        JSONNode tmp = m_List[aIndex];
+        m_List.RemoveAt(aIndex);
+        return tmp;
+    }
+
+    public override JSONNode Remove(JSONNode aNode)
+    {
+        return m_List.Remove(aNode) ? aNode : null;
+    }
+
     public override IEnumerable<JSONNode> Children
     {
         get { return m_List; }
@@ -463,7 +477,7 @@ internal class JSONParser
                 throw Error("key expected");
             string key = ParseString();
             Expect(':');
-            node.Add(key, ParseValue());
+            node[key] = ParseValue();
         } while (Take(','));
         Expect('}');
         return node;

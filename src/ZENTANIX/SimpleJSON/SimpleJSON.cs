@@ -169,7 +169,7 @@ public class JSONClass : JSONNode, IEnumerable
             cnt++;
 
             builder.Append("\n" + tmp);
-            builder.AppendFormat("\"{0}\": ", N.Key);
+            builder.AppendFormat("\"{0}\": ", Escape(N.Key));
             N.Value.ToJSON(prefix + 1, builder);
         }
         builder.Append("\n" + tmp + "}");
