@@ -100,6 +100,7 @@ namespace Example
                     case "down": Mouse(a, true); break;
                     case "move": Mouse(a, true); break;
                     case "up": Mouse(a, false); break;
+                    case "scroll": Scroll(ParseFloat(a[1]), ParseFloat(a[2])); break;
                     case "key":
                         if (a.Length < 2 || a[1] != "escape") throw new ArgumentException("key escape");
                         Input.PressKey(KeyCode.Escape);
@@ -170,8 +171,20 @@ namespace Example
         void Mouse(string[] a, bool held)
         {
             mouse = new Vector3(ParseFloat(a[1]), ParseFloat(a[2]), 0);
-            Input.SetMouse(mouse, held);
+            int button = a.Length > 3 ? Array.IndexOf(new[] { "left", "right" }, a[3]) : 0;
+            if (button < 0) throw new ArgumentException("button left|right");
+            Input.SetMouse(mouse, held, button);
             Frame();
+        }
+
+        // 휠을 seconds 동안 돌린다: 프레임마다 "Mouse ScrollWheel" 이 amount
+        static void Scroll(float amount, float seconds)
+        {
+            for (int i = (int)Math.Round(seconds / Host.FrameStep); i > 0; i--)
+            {
+                Input.SetScroll(amount);
+                Frame();
+            }
         }
 
         void Pointer(string kind, string target)
@@ -430,6 +443,8 @@ namespace Example
 
             var on = Scenes.Marks.Where(m => m != null && m.activeInHierarchy).Select(m => PathName(m.transform)).ToList();
             if (on.Count > 0) sb.Append("on: ").AppendLine(string.Join(" ", on));
+            var clips = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name).ToList();
+            sb.Append("sound: ").AppendLine(clips.Count > 0 ? string.Join(" ", clips) : "-");
 
             ShowWidgets(sb);
             if (gm != null) ShowBoard(sb, gm);

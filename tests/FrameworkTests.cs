@@ -49,13 +49,14 @@ namespace Tests
                 "call LineTile[1].OnEndEdit 7", "call EditPage.OnClickObstacles BOMB");
             t.Run(Click(5, 0));
             t.Run(Click(5, 0));      // same type again: life x2
+            t.Run("down " + Tile(6, 0) + " right", "up 700 1200 right", "wait 0.25");   // right click: removed
             t.Run("set inputHeight.text 3", "call EditPage.OnChangeHeight", "wait 0.1");
             var o = t.Show();
             Assert.Contains("input EditPage/level: 11", o);   // first unused level number of set A
-            Assert.Equal("edit  0 [4]: 0/4 0/4 0/4 0/4 0/4 14/8 0/4 0/4 0/4 0/4 0/4", EditRow(o, 0));
+            Assert.Equal("edit  0 [4]: 0/4 0/4 0/4 0/4 0/4 14/8 -1/4 0/4 0/4 0/4 0/4", EditRow(o, 0));
             Assert.Equal("edit  1 [4]: " + Same("0/7"), EditRow(o, 1));
             Assert.Equal("edit  2 [10]: " + Same("0/10"), EditRow(o, 2));
-            Assert.Contains("text EditPage/avgBlock: 7", o);   // (10*4 + 8 + 11*7 + 11*10) / 33
+            Assert.Contains("text EditPage/avgBlock: 7", o);   // (9*4 + 8 + 11*7 + 11*10) / 32
 
             t.Run("set inputBallCount.text 5", "call EditPage.OnClickSave");
             var saved = JSON.Parse(File.ReadAllText(Path.Combine(Levels("A"), "11.txt")));
@@ -63,7 +64,7 @@ namespace Tests
 
             o = t.Run("call EditPage.OnClickPlay", "wait 1.5", "show");
             Assert.Contains("text PlayPage/ballText: x5", o);
-            Assert.Contains("row  0: 0:NORMAL/4 1:NORMAL/4 2:NORMAL/4 3:NORMAL/4 4:NORMAL/4 5:BOMB/8", o);
+            Assert.Contains("row  0: 0:NORMAL/4 1:NORMAL/4 2:NORMAL/4 3:NORMAL/4 4:NORMAL/4 5:BOMB/8 7:NORMAL/4", o);
         }
 
         [Fact]

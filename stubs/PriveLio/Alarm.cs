@@ -34,7 +34,7 @@ namespace PriveLio
         {
             scheduled.RemoveAll(e => e.key == key);
             scheduled.Add(new Entry { key = key, title = title, text = text, time = time });
-            Debug.Log(string.Format("[Alarm] registered {0} at {1:yyyy-MM-dd HH:mm}: {2}", key, time, title));
+            Debug.Log(string.Format("[Alarm] registered {0} at {1:yyyy-MM-dd HH:mm}: {2} - {3}", key, time, title, text.Replace("\n", "\\n")));
         }
 
         public static void AllUnregister()

@@ -39,7 +39,8 @@
 //   Layers: LayerMask.NameToLayer("BG") == 8, "Ignore Raycast" == 2 (skipped by mouse hit tests).
 //
 // Input (applied at the start of the next frame):
-//   Input.SetMouse(Vector3 screenPos, bool held)   left button state at a screen pixel (0,0 = bottom left).
+//   Input.SetMouse(Vector3 screenPos, bool held, int button = 0)   a button's state (0 left, 1 right) at a
+//                     screen pixel (0,0 = bottom left).
 //                     Calls are queued; a change of the held state is applied one per frame, so
 //                     SetMouse(p, true); SetMouse(p, false) gives a down frame and then an up frame.
 //   Input.PressKey(KeyCode k)  GetKeyDown(k) and GetKeyUp(k) are true for the next frame.

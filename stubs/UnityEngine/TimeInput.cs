@@ -39,20 +39,20 @@ namespace UnityEngine
 
     public static class Input
     {
-        struct MouseState { public Vector3 pos; public bool held; }
+        struct MouseState { public Vector3 pos; public bool held; public int button; }
 
         static readonly Queue<MouseState> mouseQueue = new Queue<MouseState>();
         static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> keysThisFrame = new HashSet<KeyCode>();
         static float pendingScroll, scroll;
-        static bool held, down, up;
+        static int held, down, up;             // 버튼 비트 (1 << button): 0 왼쪽, 1 오른쪽
 
         public static bool multiTouchEnabled = true;
         public static Vector3 mousePosition { get; private set; }
 
-        public static bool GetMouseButton(int button) { return button == 0 && held; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
+        public static bool GetMouseButton(int button) { return (held & 1 << button) != 0; }
+        public static bool GetMouseButtonDown(int button) { return (down & 1 << button) != 0; }
+        public static bool GetMouseButtonUp(int button) { return (up & 1 << button) != 0; }
 
         public static bool GetKeyDown(KeyCode key) { return keysThisFrame.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysThisFrame.Contains(key); }
@@ -61,10 +61,10 @@ namespace UnityEngine
 
         // ---- 호스트용 ----
 
-        /// <summary>마우스(왼쪽 버튼) 상태를 화면 픽셀 좌표로 넣는다. 누름/뗌이 바뀌는 것은 한 프레임에 하나씩 적용된다.</summary>
-        public static void SetMouse(Vector3 screenPos, bool isHeld)
+        /// <summary>마우스 버튼(0 왼쪽, 1 오른쪽) 상태를 화면 픽셀 좌표로 넣는다. 누름/뗌이 바뀌는 것은 한 프레임에 하나씩 적용된다.</summary>
+        public static void SetMouse(Vector3 screenPos, bool isHeld, int button = 0)
         {
-            mouseQueue.Enqueue(new MouseState { pos = screenPos, held = isHeld });
+            mouseQueue.Enqueue(new MouseState { pos = screenPos, held = isHeld, button = button });
         }
 
         /// <summary>키를 한 번 눌렀다 뗀다: 다음 프레임에 GetKeyDown과 GetKeyUp이 참이다.</summary>
@@ -75,15 +75,16 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            down = up = false;
+            down = up = 0;
             while (mouseQueue.Count > 0)
             {
                 var m = mouseQueue.Dequeue();
                 mousePosition = m.pos;
-                if (m.held != held)
+                int bit = 1 << m.button;
+                if (m.held != ((held & bit) != 0))
                 {
-                    held = m.held;
-                    if (held) down = true; else up = true;
+                    held ^= bit;
+                    if (m.held) down = bit; else up = bit;
                     break;
                 }
             }
@@ -96,7 +97,7 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            down = up = false;
+            down = up = 0;
             keysThisFrame.Clear();
             scroll = 0f;
         }
@@ -107,7 +108,7 @@ namespace UnityEngine
             pendingKeys.Clear();
             keysThisFrame.Clear();
             pendingScroll = scroll = 0f;
-            held = down = up = false;
+            held = down = up = 0;
             mousePosition = Vector3.zero;
             multiTouchEnabled = true;
         }
