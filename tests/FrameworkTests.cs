@@ -52,14 +52,14 @@ namespace Tests
             t.Run("down " + Tile(6, 0) + " right", "up 700 1200 right", "wait 0.25");   // right click: removed
             t.Run("set inputHeight.text 3", "call EditPage.OnChangeHeight", "wait 0.1");
             var o = t.Show();
-            Assert.Contains("input EditPage/level: 11", o);   // first unused level number of set A
+            Assert.Contains("input EditPage/level: 26", o);   // first unused level number of set A
             Assert.Equal("edit  0 [4]: 0/4 0/4 0/4 0/4 0/4 14/8 -1/4 0/4 0/4 0/4 0/4", EditRow(o, 0));
             Assert.Equal("edit  1 [4]: " + Same("0/7"), EditRow(o, 1));
             Assert.Equal("edit  2 [10]: " + Same("0/10"), EditRow(o, 2));
             Assert.Contains("text EditPage/avgBlock: 7", o);   // (9*4 + 8 + 11*7 + 11*10) / 32
 
             t.Run("set inputBallCount.text 5", "call EditPage.OnClickSave");
-            var saved = JSON.Parse(File.ReadAllText(Path.Combine(Levels("A"), "11.txt")));
+            var saved = JSON.Parse(File.ReadAllText(Path.Combine(Levels("A"), "26.txt")));
             Assert.Equal((3, 5, 33), (saved["height"].AsInt, saved["ballCount"].AsInt, saved["tiles"].Count));
 
             o = t.Run("call EditPage.OnClickPlay", "wait 1.5", "show");
@@ -92,15 +92,15 @@ namespace Tests
             t.Run("set inputHeight.text 1", "call EditPage.OnClickMakeBoard", "set inputLife.text 6",
                 "set inputStar1.text 100", "set inputStar2.text 200", "set inputStar3.text 300", "set reward.text 9",
                 "call EditPage.OnClickSave");
-            Assert.True(File.Exists(Path.Combine(Levels("A"), "11.txt")) && !File.Exists(Path.Combine(Levels("B"), "11.txt")));
+            Assert.True(File.Exists(Path.Combine(Levels("A"), "26.txt")) && !File.Exists(Path.Combine(Levels("B"), "26.txt")));
 
-            // Previous loads level 10 of set A; next caps at the last file (11) and loads it back.
-            var a10 = JSON.Parse(File.ReadAllText(Path.Combine(Levels("A"), "10.txt")));
+            // Previous loads level 25 of set A; next caps at the last file (26) and loads it back.
+            var a25 = JSON.Parse(File.ReadAllText(Path.Combine(Levels("A"), "25.txt")));
             var o = t.Run("call EditPage.OnClickPrevLevelLoad", "show");
-            Assert.Contains("input EditPage/level: 10", o);
-            Assert.Contains("edit board " + a10["height"].AsInt + " rows", o);
+            Assert.Contains("input EditPage/level: 25", o);
+            Assert.Contains("edit board " + a25["height"].AsInt + " rows", o);
             o = t.Run("call EditPage.OnClickNextLevelLoad", "call EditPage.OnClickNextLevelLoad", "show");
-            Assert.Contains("input EditPage/level: 11", o);
+            Assert.Contains("input EditPage/level: 26", o);
             foreach (var field in new[] { "inputStar1: 100", "inputStar2: 200", "inputStar3: 300", "reward: 9" })
                 Assert.Contains("input EditPage/" + field, o);
             Assert.Contains("edit board 1 rows", o);
@@ -111,9 +111,9 @@ namespace Tests
             PlayerPrefs.Save();
             t.Run("restart", "wait 1.5", "call APPageManager.Change EditPage", "wait 1.2",
                 "set inputHeight.text 2", "call EditPage.OnClickMakeBoard", "call EditPage.OnClickSave");
-            Assert.Contains("input EditPage/level: 11", t.Show());
-            Assert.Equal(22, JSON.Parse(File.ReadAllText(Path.Combine(Levels("B"), "11.txt")))["tiles"].Count);
-            Assert.False(File.Exists(Path.Combine(Levels("A"), "12.txt")));
+            Assert.Contains("input EditPage/level: 26", t.Show());
+            Assert.Equal(22, JSON.Parse(File.ReadAllText(Path.Combine(Levels("B"), "26.txt")))["tiles"].Count);
+            Assert.False(File.Exists(Path.Combine(Levels("A"), "27.txt")));
         }
 
         [Fact]

@@ -178,26 +178,35 @@ namespace Tests
         [Fact]
         public void Result_BlockRewardCounterAndBestStarsKept()
         {
-            using var t = Open(5, 300);
-            var level5 = Levels[4];
-            level5.record.isClear = true;
-            level5.record.starCount = 3; // an earlier three-star clear
-            level5.SaveContext();
+            using var t = Open(10, 300);
+            var level10 = Levels[9];
+            level10.record.isClear = true;
+            level10.record.starCount = 3; // an earlier three-star clear
+            level10.SaveContext();
 
-            var o = t.Run("call GameManager.OnClickHammer", "wait 1", "call GameManager.OnClickHammer", "wait 4", "show");
+            var o = t.Run("call GameManager.OnClickHammer", "wait 1", "call GameManager.OnClickHammer", "wait 1", "call GameManager.OnClickHammer", "wait 4", "show");
             Assert.Contains("ResultPopup/alreadyClear", o);
-            Assert.DoesNotContain("starParticles2", o); // this clear has two stars
-            Assert.Contains("ResultPopup/rewardCountText: 5/5", o);
+            Assert.DoesNotContain("starParticles2", o); // this clear has fewer stars
+            Assert.Contains("ResultPopup/rewardCountText: 5/5", o); // block 6-10 full: the next level, 11, is the progress
             Assert.Contains("ResultPopup/itemShine", o);
 
             o = t.Run("call ResultPopup.OnClickClose", "wait 3", "show"); // closing also pays the block reward
-            Assert.Contains("[Wallet] coin +30 (ClearReward) = 135", o);
+            Assert.Contains("[Wallet] coin +50 (ClearReward) = 55", o);
             Assert.Contains("page LevelPage", o);
             Assert.Equal(1, PlayerPrefs.GetInt("REWARD_GET_COUNT"));
 
             o = t.Run("restart", "wait 3", "show");
-            Assert.Contains("LevelWidget[4] level 5: open, cleared, stars 3", o);
-            Assert.Contains("LevelWidget[9] level 6: open", o);
+            Assert.Contains("LevelWidget[5] level 10: open, cleared, stars 3", o);
+            Assert.Contains("LevelWidget[10] level 11: open", o);
+
+            // failing level 11 shows the block of levels 11-25 and its reward, that of level 25
+            t.Run("call LevelWidget[10].OnClickLevelWidget", "wait 1.5");
+            for (int i = 0; i < 5; i++) EmptyTurn(t);
+            o = t.Run("wait 2", "call RevivalPopup.OnClickNoThanks", "wait 2", "show");
+            Assert.Contains("ResultPopup/levelInfo: LEVEL - 11", o);
+            Assert.Contains("ResultPopup/rewardCountText: 0/15", o);
+            Assert.Contains("ResultPopup/rubyCount: x100", o);
+            Assert.Contains("LEVEL\\n11", t.Run("call ResultPopup.OnClickNext", "wait 3", "show")); // retry works
         }
 
         [Fact]

@@ -222,11 +222,9 @@ namespace Tests
                 PlayerPrefs.Save();
                 t.Run("restart", "wait 2", "call DailyRewardPopup.OnClickClaim", "wait 1");
                 GameObject booster = null;
-                bool Opened(int number)
+                bool Opened(int number)                                                // the set's shipped level
                 {
-                    var level = Level(3, 3, (5, 2, 16, 1), (5, 1, 0, 5));
-                    level.index = number - 1;
-                    Alpha.APPageManager.Change("PlayPage", level);
+                    Alpha.APPageManager.Change("PlayPage", DataContainer<Data.Root>.Data.pack.levels[number - 1]);
                     t.Run("wait 1.5");
                     booster ??= Field<GameObject>(GameManager.Instance.tutorialHandler, "boosterTutorial");
                     return booster.activeSelf;

@@ -76,13 +76,14 @@ namespace Tests
             ToLevelPage(t, unlocked: 1, level1Stars: 2);
             var o = t.Show();
             Assert.Contains("text LevelPage/coinText: 5", o);
-            Assert.Equal(10, Game.Instances(typeof(LevelWidget)).Count);
+            Assert.Equal(25, Game.Instances(typeof(LevelWidget)).Count);   // five whole rows
             Assert.Contains("LevelWidget[0] level 1: open, cleared, stars 2", o);
             Assert.Contains("LevelWidget[1] level 2: open\n", o.Replace("\r", ""));
             Assert.Contains("LevelWidget[2] level 3: locked", o);
             Assert.Contains("LevelWidget[4] level 5: locked, ruby 30", o);
             Assert.Contains("LevelWidget[5] level 10: locked, ruby 50", o);
             Assert.Contains("LevelWidget[9] level 6: locked", o);
+            Assert.Contains("LevelWidget[24] level 25: locked, ruby 100", o);
 
             Assert.Contains("popup QuitPopup", t.Run("key escape", "wait 1", "show"));
             t.Run("call QuitPopup.OnClickNo", "wait 1");
@@ -161,7 +162,7 @@ namespace Tests
             Assert.Contains("give up this round", o);
             o = t.Run("call QuitPopup.OnClickYes", "wait 2", "show");
             Assert.Contains("page LevelPage", o);
-            Assert.Equal(10, Game.Instances(typeof(LevelWidget)).Count);
+            Assert.Equal(25, Game.Instances(typeof(LevelWidget)).Count);
             o = t.Run("key escape", "wait 1", "show");
             Assert.Contains("Are you sure you want to quit?", o);
             Assert.False(Host.QuitRequested);
