@@ -123,6 +123,14 @@ public class BoosterHandler : MonoBehaviour
 		}
 
 		APSound.Play(0.7f, "poweruse", true, 1, false);
+		// Pickups queued while the gauge was full are dropped with the completion wait, so the
+		// next pickup starts the fill again.
+		if (coroutine != null)
+		{
+			StopCoroutine(coroutine);
+			coroutine = null;
+		}
+		queueCount = 0;
 		hasBooster = false;
 		useBooster = true;
 		currentCount = 0;
@@ -193,6 +201,6 @@ public class BoosterHandler : MonoBehaviour
 		boosterGetParticle.SetActive(false);
 		boosterCompleteParticle.SetActive(hasBooster);
 		boosterIdleParticle.SetActive(hasBooster);
-		boosterBallParticle.SetActive(hasBooster);
+		boosterBallParticle.SetActive(useBooster);
 	}
 }

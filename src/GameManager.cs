@@ -677,12 +677,11 @@ public class GameManager : Alpha.Singleton<GameManager>
             return;
         }
 
-        // The seed value is taken from element 0 even when that block is above row 7, so a hidden
-        // block can still set the maximum.
-        blockMaxLife = removeBlocks[0].Life;
+        // Only visible blocks (row 7 and below) set the maximum.
+        blockMaxLife = 0;
 
 
-        for (int i = 1; i < removeBlocks.Count; i++) //최대 Life 구하기
+        for (int i = 0; i < removeBlocks.Count; i++) //최대 Life 구하기
         {
             if (removeBlocks[i].Height > 7) continue;
             blockMaxLife = blockMaxLife < removeBlocks[i].Life ? removeBlocks[i].Life : blockMaxLife;
@@ -1048,12 +1047,14 @@ public class GameManager : Alpha.Singleton<GameManager>
         Alpha.APSound.Play(0.7f, "itemball");
 
         // Adds 70% of the permanent ball count, rounded down, for this turn only. Example: 10
-        // balls adds 7; with a single ball it adds none but still charges the coins.
-        itemBallCount = (int)((baseBallCount + bonusBallCount) * 0.7f);
+        // balls adds 7; with a single ball it adds none but still charges the coins. Balls bought
+        // before an undone turn are still held and stay counted, so the turn's end removes both.
+        int addCount = (int)((baseBallCount + bonusBallCount) * 0.7f);
+        itemBallCount += addCount;
 
         GameObject go = null;
         Ball ball = null;
-        for (int i = 0; i < itemBallCount; i++)
+        for (int i = 0; i < addCount; i++)
         {
             go = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("Ball");
             go.transform.parent = ballParent;

@@ -114,6 +114,7 @@ public class SelectableEffectShadow : MonoBehaviour, IPointerEnterHandler, IPoin
         // The duration scales with the distance still left: with a fade of 0.1 s and half the
         // distance left, the sink takes 0.05 s.
         var downDuration = SelectableTarget.colors.fadeDuration * (currentDistance / totalDistance);
+        var startDistance = shadow.effectDistance;
 
         while(shadow.effectDistance.x > 0 || shadow.effectDistance.y > 0)
         {
@@ -124,10 +125,9 @@ public class SelectableEffectShadow : MonoBehaviour, IPointerEnterHandler, IPoin
 
             var nextDistance = Vector2.zero;
 
-            // The lerp always starts from the full base distance, not the current one, and so ends
-            // on exactly zero.
-            nextDistance.x = Mathf.Lerp(baseDistances[shadow].x, 0, time / downDuration);
-            nextDistance.y = Mathf.Lerp(baseDistances[shadow].y, 0, time / downDuration);
+            // The lerp starts from the distance the sink began at and ends on exactly zero.
+            nextDistance.x = Mathf.Lerp(startDistance.x, 0, time / downDuration);
+            nextDistance.y = Mathf.Lerp(startDistance.y, 0, time / downDuration);
 
             shadow.effectDistance = nextDistance;
 
@@ -149,6 +149,7 @@ public class SelectableEffectShadow : MonoBehaviour, IPointerEnterHandler, IPoin
         // the fade time.
         var currentDistance = totalDistance - Vector2.Distance(Vector2.zero, shadow.effectDistance);
         var upDuration = SelectableTarget.colors.fadeDuration * (currentDistance / totalDistance);
+        var startDistance = shadow.effectDistance;
 
         while (shadow.effectDistance.x < baseDistances[shadow].x || shadow.effectDistance.y < baseDistances[shadow].y)
         {
@@ -158,8 +159,8 @@ public class SelectableEffectShadow : MonoBehaviour, IPointerEnterHandler, IPoin
 
             var nextDistance = Vector2.zero;
 
-            nextDistance.x = Mathf.Lerp(0, baseDistances[shadow].x, time / upDuration);
-            nextDistance.y = Mathf.Lerp(0, baseDistances[shadow].y, time / upDuration);
+            nextDistance.x = Mathf.Lerp(startDistance.x, baseDistances[shadow].x, time / upDuration);
+            nextDistance.y = Mathf.Lerp(startDistance.y, baseDistances[shadow].y, time / upDuration);
 
             shadow.effectDistance = nextDistance;
 

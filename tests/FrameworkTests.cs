@@ -151,6 +151,7 @@ namespace Tests
             bool early = late.isPlaying;
             t.Run("wait 0.75");
             Assert.True(!early && late.isPlaying);
+            APSound.Play("nosuch");                             // a clip that fails to load
             APSound.Stop("itemball");
             Assert.False(late.isPlaying);
 
@@ -162,10 +163,11 @@ namespace Tests
             APSound.StopBGM("start", false);                    // stopped by name, then played again
             Assert.False(bgm.isPlaying);
             bgm = APSound.PlayBGM("start", 0.8f);
+            bgm = APSound.PlayBGM("start", 0.8f);               // the same name again: still one track
             APSound.EnableBGM = false;                          // music off: fades out and stops
             Assert.True(bgm.isPlaying);
             t.Run("wait 0.4");
-            Assert.False(bgm.isPlaying);
+            Assert.Contains("sound: -", t.Show());
             Assert.Null(APSound.PlayBGM("start"));
         }
 
@@ -257,6 +259,11 @@ namespace Tests
             Assert.Equal(11 * 11, editor.tileList.Count);
             t.Run("call APPageManager.Change LevelPage", "wait 1.2");
             Assert.Empty(editor.tileList);
+
+            // The scene loaded anew: its popup manager registers its own popups again.
+            UnityEngine.SceneManagement.SceneManager.LoadScene("play");
+            t.Run("wait 1.5", "call LevelPage.OnClickSetting", "wait 0.6");
+            Assert.Equal("LevelSettingPopup", APPopupManager.CurrentPopup.name);
         }
 
         sealed class GridListener : MonoBehaviour, IScrollRectLevel
@@ -297,6 +304,11 @@ namespace Tests
             Assert.Equal(2, content.transform.childCount);
             Assert.False(content.transform.GetChild(1).gameObject.activeSelf);
             Assert.Equal(Reports(0), listener.Calls);
+
+            // Fewer columns and rows: the hidden cells are not reported.
+            listener.Calls.Clear();
+            grid.Rebuild(1, 2, 1);
+            Assert.Equal(new[] { "page 0 Page 0", "0:0 Level", "0:1 Level" }, listener.Calls);
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace Tests
             // what the three booster blocks do when a ball passes them
             var o = t.Run("call BoosterHandler.UpdateGauge", "call BoosterHandler.UpdateGauge", "call BoosterHandler.UpdateGauge", "wait 5", "show");
             Assert.Contains("boosterHandler/boosterIdleParticle", o);
-            o = t.Run("call BoosterHandler.OnClickBooster", "show");
+            o = t.Run("call BoosterHandler.UpdateGauge", "call BoosterHandler.OnClickBooster", "show"); // a pickup on a full gauge
             Assert.Contains("fill boosterGauge: 0.00", o);
             Assert.All(GameManager.Instance.BallList, b => Assert.Equal("obj_ball_power", b.GetComponent<SpriteRenderer>().sprite.name));
 
@@ -77,6 +77,7 @@ namespace Tests
             Assert.Contains("row  1: 1:BOOSTER/1 3:NORMAL/2 7:NORMAL/3", o);
             t.Run("wait 6");
             Assert.All(GameManager.Instance.BallList, b => Assert.Equal("obj_ball", b.GetComponent<SpriteRenderer>().sprite.name));
+            Assert.DoesNotContain("fill boosterGauge: 0.00", t.Run("call BoosterHandler.UpdateGauge", "wait 1", "show")); // fills again
         }
 
         [Fact]
@@ -135,13 +136,14 @@ namespace Tests
         [Fact]
         public void MoreBalls_KeptThroughAnUndoneTurnAndRemovedAfterTheNext()
         {
-            using var t = Open(2, 500);
+            using var t = Open(2, 600);
             var own = GameManager.Instance.BallList.ToList();
             t.Run("call GameManager.OnClickMoreBall", Aim, Shoot, "wait 0.3", "call GameManager.OnClickUndo", "wait 3");
             Assert.Contains("balls 5  flying 0", t.Show()); // the undone turn does not use them up
             Assert.Contains("ballText: x5", t.Show());
+            Assert.Contains("ballText: x7", t.Run("call GameManager.OnClickMoreBall", "wait 0.5", "show")); // bought again
             var o = EmptyTurn(t) + t.Show();
-            Assert.Contains("balls 3  flying 0", o); // the next full turn drops the bought ones
+            Assert.Contains("balls 3  flying 0", o); // the next full turn drops both purchases
             Assert.Equal(own, GameManager.Instance.BallList); // and keeps the level's own balls
             Assert.Contains("[Wallet] coin -100 (moreball) = 105", t.Run("call GameManager.OnClickMoreBall"));
             Assert.Contains("ballText: x5", t.Show()); // +70 % of the own balls again

@@ -18,9 +18,9 @@ namespace Alpha {
                 APPopupHandler popup = transform.GetChild(i).GetComponent<APPopupHandler>();
                 if(popup != null) {
                     popup.gameObject.SetActive(false);
-                    // Add throws on a duplicate name, and the static map outlives this component,
-                    // so names must be unique across every manager that wakes.
-                    _popups.Add(popup.name, popup);
+                    // The static map outlives this component, so a manager that wakes again (the
+                    // scene loaded anew) replaces the entries of the same names.
+                    _popups[popup.name] = popup;
                 }
             }
         }
@@ -66,12 +66,13 @@ namespace Alpha {
 
         private static void _Show(string name, Camera popupCamera, object param, Action<object> closeCallback) {
             // An unregistered name throws KeyNotFoundException. CurrentPopup tracks only the
-            // latest popup shown and is cleared before the caller's close callback runs.
-            _currentPopup = _popups[name];
+            // latest popup shown and is cleared, before the caller's close callback runs, when
+            // that popup closes.
+            var popup = _currentPopup = _popups[name];
             _currentPopup.PopupCanvas.worldCamera = popupCamera;
 
             _currentPopup.Show(param, (value) => {
-                _currentPopup = null;
+                if (_currentPopup == popup) _currentPopup = null;
                 
                 if(closeCallback != null) {
                     closeCallback(value);

@@ -257,8 +257,7 @@ namespace Alpha
 
             if (!Application.isPlaying) return;
 
-            // Inactive rows and columns left over from a larger earlier layout are also reported
-            // to the listener.
+            // Inactive rows and columns left over from a larger earlier layout are skipped.
             for (int i = 0; i < _pages.Count; i++)
             {
                 var cParent = _pages[i];
@@ -269,11 +268,13 @@ namespace Alpha
                 for (int j = 0; j < rows.Count; j++)
                 {
                     var cRow = rows[j];
+                    if (!cRow.gameObject.activeSelf) continue;
                     var cols = GetChildren(ref cRow);
 
                     for (int k = 0; k < cols.Count; k++)
                     {
                         RectTransform cLevel = cols[k];
+                        if (!cLevel.gameObject.activeSelf) continue;
                         // The index runs row by row within a page: with Width 4, row 2 column 1
                         // gives 4*2+1 = 9.
                         Listener.OnUpdateLevel(i, (Width * j) + k, cLevel.GetChild(0) as RectTransform);

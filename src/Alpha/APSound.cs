@@ -174,9 +174,10 @@ namespace Alpha
         {
             if (!_EnableBGM) return null; //if sound off
 
+            // A track still playing under this name is stopped, so one source plays each name.
+            _StopBGM(clipName, false);
             var player = _Play(clipName, volume, loop);
-            // Add throws if this clip name is still tracked; both StopBGM forms remove names from bgmDict.
-            bgmDict.Add(clipName, player);
+            bgmDict[clipName] = player;
             return player;
         }
 
@@ -268,7 +269,7 @@ namespace Alpha
             {
                 // Matching is by the loaded asset's name, so it equals clipName only when the file
                 // name matches the name passed in.
-                if(players[i].clip.name == clipName)
+                if(players[i].clip != null && players[i].clip.name == clipName)
                 {
                     players[i].Stop();
                 }
@@ -279,7 +280,7 @@ namespace Alpha
         {
             for (int i = 0; i < players.Count; i++)
             {
-                if (players[i].clip.name == clipName)
+                if (players[i].clip != null && players[i].clip.name == clipName)
                 {
                     var player = players[i];
                     if (withFade)
