@@ -36,10 +36,10 @@ public class Ball : MonoBehaviour
     {
         // Ball scale follows camera size relative to 5.68 and is capped at 1. For example, a
         // camera size of 2.84 gives 0.5.
-        float siz = camSize / 5.68f;
-        if (siz > 1) siz = 1;
+        float scale = camSize / 5.68f;
+        if (scale > 1) scale = 1;
 
-        myTransform.localScale = Vector3.one * siz;
+        myTransform.localScale = Vector3.one * scale;
         circleCollider2D.enabled = false;
         nothingCollisionCount = 0;
         SetBooster(false);
@@ -83,23 +83,23 @@ public class Ball : MonoBehaviour
     }
     public void MoveToUp()
     {
-        var main = Random.Range(0, 2);
-        Vector3 tmp = rigidbody.velocity.normalized;
-        if(main == 1)
+        var randomValue = Random.Range(0, 2);
+        Vector3 direction = rigidbody.velocity.normalized;
+        if(randomValue == 1)
         {
-            main = Random.Range(0, 81);
-            // main / 180 is integer division, so the angle is 0 for 0–179 and 1 for 180–360. That
-            // subtracts cos 0 = 1 or cos π = -1 from x.
-            tmp.x -= Mathf.Cos(main / 180 * 3.1415927f);
+            randomValue = Random.Range(0, 81);
+            // randomValue / 180 is integer division, so the angle is 0 for 0–179 and 1 for
+            // 180–360. That subtracts cos 0 = 1 or cos π = -1 from x.
+            direction.x -= Mathf.Cos(randomValue / 180 * 3.1415927f);
         }
         else
         {
-            main = Random.Range(280, 361);
-            tmp.x -= Mathf.Cos(main / 180 * 3.1415927f);
+            randomValue = Random.Range(280, 361);
+            direction.x -= Mathf.Cos(randomValue / 180 * 3.1415927f);
         }
         // Forces the vertical direction upward while keeping the speed.
-        tmp.y = Mathf.Abs(tmp.y);
-        rigidbody.velocity = tmp.normalized * speed;
+        direction.y = Mathf.Abs(direction.y);
+        rigidbody.velocity = direction.normalized * speed;
     }
     public void MoveToEndPoint(Vector3 pos, System.Action callback = null)
     {

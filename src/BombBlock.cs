@@ -32,9 +32,9 @@ public class BombBlock : CBlock
             // Slot index is (Height + 5) × Width + x. Subtracting x mod Width gives the start of
             // the row.
             int curIndex = ((Height + 5) * GameManager.Instance.Width) + x;
-            int myIndex = curIndex - (curIndex % GameManager.Instance.Width);
+            int rowStartIndex = curIndex - (curIndex % GameManager.Instance.Width);
             // Scans 11 slots from the row start, which assumes Width is 11.
-            for (var i = myIndex; i < myIndex + 11; ++i)
+            for (var i = rowStartIndex; i < rowStartIndex + 11; ++i)
             {
                 target = GameManager.Instance.Slots[i].Block;
 

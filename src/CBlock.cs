@@ -279,8 +279,8 @@ public class CBlock : MonoBehaviour
     /// </summary>
     public void ForceToMoveDown()
     {
-        int bloackedDown = height + 5 - 1;
-        if (GameManager.Instance.IsExistUnderBlock(x, bloackedDown))
+        int rowBelow = height + 5 - 1;
+        if (GameManager.Instance.IsExistUnderBlock(x, rowBelow))
         {
             return;
         }

@@ -33,10 +33,10 @@ public class ColumnHitBlock : CBlock
 
         CBlock _block = null;
 
-        int startIdx = (this.Height + 5) * GameManager.Instance.Width + x;
+        int slotIndex = (this.Height + 5) * GameManager.Instance.Width + x;
         // Starts at the column's bottom slot and steps up one row at a time. It stops at the first
         // block above row 7, so hidden rows are not hit.
-        for (int i = startIdx % GameManager.Instance.Width; i < GameManager.Instance.Slots.Count; i += GameManager.Instance.Width)
+        for (int i = slotIndex % GameManager.Instance.Width; i < GameManager.Instance.Slots.Count; i += GameManager.Instance.Width)
         {
             _block = GameManager.Instance.Slots[i].Block;
             if(_block != null)
@@ -51,9 +51,9 @@ public class ColumnHitBlock : CBlock
                 }
             }
         }
-        GameObject ItemLine = ObjectPoolManager.Instance.GetObject("ItemLine");
-        ItemLine.transform.position = myTransform.position;
-        ItemLine.transform.localEulerAngles = new Vector3(0, 0, 90);
+        GameObject itemLine = ObjectPoolManager.Instance.GetObject("ItemLine");
+        itemLine.transform.position = myTransform.position;
+        itemLine.transform.localEulerAngles = new Vector3(0, 0, 90);
     }
 
     public override void MoveDown()

@@ -101,9 +101,9 @@ public class DailyRewardPopup : Alpha.APPopupHandler
         PriveLio.Wallet.Save();
         
         PlayerPrefs.SetInt(REWARD_GET_COUNT, rewardDay);
-        // Stores the claim date at midnight; despite the variable name, this is today's date.
-        string tomorrow = DateTime.Now.ToString("yyyy/MM/dd 00:00:00");
-        PlayerPrefs.SetString(GET_DAY, tomorrow);
+        // Stores the claim date at midnight.
+        string claimDate = DateTime.Now.ToString("yyyy/MM/dd 00:00:00");
+        PlayerPrefs.SetString(GET_DAY, claimDate);
         PlayerPrefs.Save();
         
         var rubyItem = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject<RubyItem>("RubyItem");
@@ -119,18 +119,18 @@ public class DailyRewardPopup : Alpha.APPopupHandler
     /// </summary>
     public static bool IsGetDailyReward()
     {
-        string tomorrow = PlayerPrefs.GetString(GET_DAY,string.Empty);
-        if (string.IsNullOrEmpty(tomorrow))
+        string savedClaimDate = PlayerPrefs.GetString(GET_DAY,string.Empty);
+        if (string.IsNullOrEmpty(savedClaimDate))
         {
             return true;
         }
         
-        DateTime getDay = DateTime.Parse(tomorrow);
+        DateTime lastClaimDay = DateTime.Parse(savedClaimDate);
         
         string today = DateTime.Now.ToString("yyyy/MM/dd 00:00:00");
         DateTime now = DateTime.Parse(today);
         
-        if ((now - getDay).Days > 0)
+        if ((now - lastClaimDay).Days > 0)
         {
             return true;
         }

@@ -178,11 +178,11 @@ public class EditPage : APPageHandler
     {
         levelIndex++;
 
-        var createLevel = GetNextLevelIndex();
+        var nextLevelIndex = GetNextLevelIndex();
 
         // Caps at the last existing file; GetNextLevelIndex returns the first missing number.
-        if (levelIndex >= createLevel)
-            levelIndex = createLevel - 1;
+        if (levelIndex >= nextLevelIndex)
+            levelIndex = nextLevelIndex - 1;
 
         level.text = string.Format("{0}", levelIndex);
 
@@ -294,8 +294,8 @@ public class EditPage : APPageHandler
         });
 
         var path = GetFilePath();
-        string url = string.Format("{0}/{1}.txt", path, levelIndex);
-        File.WriteAllText(url, json);
+        string filePath = string.Format("{0}/{1}.txt", path, levelIndex);
+        File.WriteAllText(filePath, json);
 
     }
 

@@ -26,7 +26,7 @@ public class EditTile : MonoBehaviour
     /// Starts at 0.2 so the first click acts at once. After that, Update limits left-click edits to
     /// one per 0.2 seconds while the mouse is held.
     /// </summary>
-    float deltaTime = 0.2f;
+    float timeSinceEdit = 0.2f;
 
     public void Init(int type, int life)
     {
@@ -85,19 +85,19 @@ public class EditTile : MonoBehaviour
 
     void Update()
     {
-        if (deltaTime < 0.2f)
+        if (timeSinceEdit < 0.2f)
         {
-            deltaTime += Time.deltaTime;
+            timeSinceEdit += Time.deltaTime;
         }
     }
 
     void OnMouseOver()
     {
-        if (deltaTime >= 0.2f)
+        if (timeSinceEdit >= 0.2f)
         {
             if (Input.GetMouseButton(0))
             {
-                deltaTime = 0.0f;
+                timeSinceEdit = 0.0f;
                 // Left-click on a removed tile restores it as type 0, not as the selected type.
                 if (isRemove)
                 {

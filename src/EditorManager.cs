@@ -150,18 +150,18 @@ public class EditorManager : MonoBehaviour
             int heightLength = this.height - height;
             // Index of the last tile kept: with 33 tiles and two rows removed, 32 - 22 = 10, so
             // indices 32 down to 11 go.
-            int removeCount = (tileList.Count - 1) - width * heightLength;
+            int lastKeptIndex = (tileList.Count - 1) - width * heightLength;
 
             // Walks backwards so RemoveAt never shifts an index still to be visited.
-            for(int i = (tileList.Count - 1); i > removeCount; i--)
+            for(int i = (tileList.Count - 1); i > lastKeptIndex; i--)
             {
                 GameObject.Destroy(tileList[i].gameObject);
                 tileList.RemoveAt(i);
             }
 
-            removeCount = (lineList.Count - 1) - heightLength;
+            lastKeptIndex = (lineList.Count - 1) - heightLength;
 
-            for(int i = (lineList.Count - 1); i > removeCount; i--)
+            for(int i = (lineList.Count - 1); i > lastKeptIndex; i--)
             {
                 GameObject.Destroy(lineList[i].gameObject);
                 lineList.RemoveAt(i);
@@ -171,10 +171,10 @@ public class EditorManager : MonoBehaviour
         {
             int heightLength = height - this.height;
 
-            int addCount = (tileList.Count) + (heightLength * width);
+            int newCount = (tileList.Count) + (heightLength * width);
 
             EditTile tile = null;
-            for(int i = tileList.Count; i < addCount; i++)
+            for(int i = tileList.Count; i < newCount; i++)
             {
                 tile = GameObject.Instantiate(editTilePrefab).GetComponent<EditTile>();
 
@@ -194,10 +194,10 @@ public class EditorManager : MonoBehaviour
                 tileList.Add(tile);
             }
 
-            addCount = (lineList.Count) + heightLength;
+            newCount = (lineList.Count) + heightLength;
 
             LineTile lineTile = null;
-            for(int i = lineList.Count; i < addCount; i++)
+            for(int i = lineList.Count; i < newCount; i++)
             {
                 lineTile = GameObject.Instantiate(lineTilePrefab).GetComponent<LineTile>();
                 lineTile.gameObject.transform.parent = tiles;

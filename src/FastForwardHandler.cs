@@ -70,24 +70,24 @@ public class FastForwardHandler : MonoBehaviour
 
     IEnumerator CoFastForword()
     {
-        float deltaTime = 0;
+        float elapsed = 0;
         bool isFirst = false;
         bool isSecond = false;
         while(!isDone)
         {
             // Time.deltaTime is scaled, so after the first speed-up the second threshold is
             // reached sooner in real time.
-            deltaTime += Time.deltaTime;
+            elapsed += Time.deltaTime;
             // Second stage is tested first, so a single long frame that passes both thresholds
             // jumps straight to secondFactor.
-            if(deltaTime >= secondCondition && isSecond == false)
+            if(elapsed >= secondCondition && isSecond == false)
             {
                 isSecond = true;
                 ShowImage();
                 Time.timeScale = secondFactor;
                 isDone = true;
             }
-            else if(deltaTime >= firstCondition && isFirst == false)
+            else if(elapsed >= firstCondition && isFirst == false)
             {
                 isFirst = true;
                 ShowImage();

@@ -296,7 +296,7 @@ public class GameManager : Alpha.Singleton<GameManager>
 
 
     //방향벡터에 power만큼 힘을 가한다.
-    IEnumerator CoMoveBall(Vector3 mousePos)
+    IEnumerator CoMoveBall(Vector3 direction)
     {
         warning.SetActive(false);
 
@@ -304,7 +304,7 @@ public class GameManager : Alpha.Singleton<GameManager>
 
         for (int i = 0; i < ballList.Count; i++)
         {
-            ballList[i].Move(mousePos);
+            ballList[i].Move(direction);
             // moveballCount counts balls in flight; StopBall decrements it and ends the turn at
             // zero.
             ++moveballCount;
@@ -446,8 +446,8 @@ public class GameManager : Alpha.Singleton<GameManager>
         if (state == STATE.CAN_INPUT)
         {
             
-            Vector3 tmp = new Vector3(endPoint.x + Mathf.Cos(degree / 180 * Mathf.PI), endPoint.y + Mathf.Sin(degree / 180 * Mathf.PI), 0);
-            Vector3 dir = tmp - endPoint;
+            Vector3 aimPoint = new Vector3(endPoint.x + Mathf.Cos(degree / 180 * Mathf.PI), endPoint.y + Mathf.Sin(degree / 180 * Mathf.PI), 0);
+            Vector3 dir = aimPoint - endPoint;
             guideLine.UpdateGuideLine(endPoint, dir);
         }
     }
@@ -461,12 +461,12 @@ public class GameManager : Alpha.Singleton<GameManager>
             hasEndPoint = false;
 
 
-            Vector3 tmp1 = new Vector3(endPoint.x + Mathf.Cos(degree / 180 * Mathf.PI), endPoint.y + Mathf.Sin(degree / 180 * Mathf.PI), 0);
+            Vector3 aimPoint = new Vector3(endPoint.x + Mathf.Cos(degree / 180 * Mathf.PI), endPoint.y + Mathf.Sin(degree / 180 * Mathf.PI), 0);
 
             SetUndoData();
 
-            Vector3 tmp2 = tmp1 - endPoint;
-            moveBallCoroutine = StartCoroutine(CoMoveBall(tmp2));
+            Vector3 dir = aimPoint - endPoint;
+            moveBallCoroutine = StartCoroutine(CoMoveBall(dir));
             guideLine.Init();
             // Turns the collider back on after JoystickDown disabled it.
             boxCollider2D.enabled = true;

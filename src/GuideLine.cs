@@ -39,7 +39,7 @@ public class GuideLine : MonoBehaviour
         Init();
         
         Vector3 origin = new Vector3(ballPos.x, ballPos.y, 20);
-        float startAddPos = 0.15f;
+        float dotSpacing = 0.15f;
         // Dot scale follows the camera size relative to 5.68 and is capped at 1, e.g. orthographic
         // size 4.26 gives 0.75, size 7 gives 1.
         float scale = camera.orthographicSize / 5.68f;
@@ -47,11 +47,11 @@ public class GuideLine : MonoBehaviour
             scale = 1;
         
         RaycastHit2D hit;
-        Vector2 v1 = new Vector2(origin.x, origin.y);
+        Vector2 lineStart = new Vector2(origin.x, origin.y);
         // The probe length is 0.15 * 100 = 15 units along the direction, so nothing is drawn if no
         // BG collider lies within that range.
-        Vector2 v2 = new Vector2(origin.x + _dir.x * startAddPos * 100, origin.y + _dir.y * startAddPos * 100);
-        hit = Physics2D.Linecast(v1, v2, 1 << LayerMask.NameToLayer("BG"));
+        Vector2 lineEnd = new Vector2(origin.x + _dir.x * dotSpacing * 100, origin.y + _dir.y * dotSpacing * 100);
+        hit = Physics2D.Linecast(lineStart, lineEnd, 1 << LayerMask.NameToLayer("BG"));
         
         GameObject go = null;
         Guide guide = null;
@@ -85,7 +85,7 @@ public class GuideLine : MonoBehaviour
             // the end marker, and 100 dots cap the loop.
             for (int i = 0; i < 100; i++)
             {
-                Vector3 pos = ballPos + startAddPos * _dir;
+                Vector3 pos = ballPos + dotSpacing * _dir;
                 pos.z = 20;
                 
                 Vector3 diff = pos - origin;
@@ -114,7 +114,7 @@ public class GuideLine : MonoBehaviour
             
             for (int i = 0; i < 6; i++)
             {
-                Vector3 pos = endPos + startAddPos * _dir;
+                Vector3 pos = endPos + dotSpacing * _dir;
                 pos.z = 20;
                 go = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("Guide");
                 guide = go.GetComponent<Guide>();

@@ -80,17 +80,17 @@ public class LevelPage : APPageHandler
                 // transform, so rows stack with y growing by 100 per row.
                 w.transform.localScale = new Vector3( 1, -1, 1 );
                 w.transform.localEulerAngles = Vector3.zero;
-                int index2 = i;
+                int levelIndex = i;
                 if (i / width % 2 == 0)
                 {
-                    w.Init(i, i, DataContainer<Data.Root>.Data.pack.levels[index2]);
+                    w.Init(i, i, DataContainer<Data.Root>.Data.pack.levels[levelIndex]);
                 }
                 else
                 {
                     // Odd rows run right to left, so the grid snakes. With width 5 and i = 7
                     // (column 2): 7 + (5 - 2) - (2 + 1) = 7, and i = 5 (column 0) maps to 9.
-                    index2 = i + (width - (i % width)) - ((i % width) + 1);
-                    w.Init(i, index2, DataContainer<Data.Root>.Data.pack.levels[index2]);
+                    levelIndex = i + (width - (i % width)) - ((i % width) + 1);
+                    w.Init(i, levelIndex, DataContainer<Data.Root>.Data.pack.levels[levelIndex]);
                 }
                 widgets.Add(w);
             }

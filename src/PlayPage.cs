@@ -89,15 +89,15 @@ public class PlayPage : APPageHandler
         if (stageLog) return;
         stageLog = true;
 
-        string structureName = string.Format("{0:D2}", (level.index + 1));
-        GARLATORHelper.startStageEvent(structureName);
+        string stageName = string.Format("{0:D2}", (level.index + 1));
+        GARLATORHelper.startStageEvent(stageName);
     }
-    private void EndStageEvent(bool state, int starCount)
+    private void EndStageEvent(bool isClear, int starCount)
     {
         if (!stageLog) return;
         stageLog = false;
         
-        GARLATORHelper.endStageEvent(state, starCount);
+        GARLATORHelper.endStageEvent(isClear, starCount);
     }
     private void OnUpdateCoin()
     {
@@ -115,7 +115,7 @@ public class PlayPage : APPageHandler
 
         // Read before the record is updated, so it tells whether this level was already cleared
         // before this attempt.
-        var isAdditionalAdReward = currentLevelData.record.isClear;
+        var alreadyCleared = currentLevelData.record.isClear;
 
         if (isClear)
         {
@@ -138,7 +138,7 @@ public class PlayPage : APPageHandler
         // a new one.
         EndStageEvent(isClear, starCount);
 
-        var args = new object[]{ starCount, isClear, currentLevelData.index + 1, isAdditionalAdReward, currentLevelData.reward };
+        var args = new object[]{ starCount, isClear, currentLevelData.index + 1, alreadyCleared, currentLevelData.reward };
 
         APPopupManager.Show(nameof(ResultPopup), this, args,
             delegate(object p)

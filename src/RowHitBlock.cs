@@ -33,11 +33,11 @@ public class RowHitBlock : CBlock
 
         CBlock _block = null;
 
-        int startIdx = (this.Height + 5) * GameManager.Instance.Width + x;
+        int slotIndex = (this.Height + 5) * GameManager.Instance.Width + x;
         // Rounds down to the first slot of this row, e.g. with Width 11, index 25 gives 22.
-        int currentIdx = startIdx - (startIdx % GameManager.Instance.Width);
+        int rowStartIndex = slotIndex - (slotIndex % GameManager.Instance.Width);
         // Covers a fixed 11 slots from the row start.
-        for(int i = currentIdx; i < currentIdx + 11; ++i)
+        for(int i = rowStartIndex; i < rowStartIndex + 11; ++i)
         {
             _block = GameManager.Instance.Slots[i].Block;
             if(_block == null)
@@ -54,9 +54,9 @@ public class RowHitBlock : CBlock
             }
             _block.OnCollistion(null);
         }
-        GameObject ItemLine = ObjectPoolManager.Instance.GetObject("ItemLine");
-        ItemLine.transform.position = myTransform.position;
-        ItemLine.transform.localEulerAngles = Vector3.zero;
+        GameObject itemLine = ObjectPoolManager.Instance.GetObject("ItemLine");
+        itemLine.transform.position = myTransform.position;
+        itemLine.transform.localEulerAngles = Vector3.zero;
     }
 
     public override void MoveDown()

@@ -147,8 +147,8 @@ public class SelectableEffectShadow : MonoBehaviour, IPointerEnterHandler, IPoin
         var totalDistance = Vector2.Distance(Vector2.zero, baseDistances[shadow]);
         // This is the distance already lost, so a shadow that sank only halfway comes back in half
         // the fade time.
-        var currentDistance = totalDistance - Vector2.Distance(Vector2.zero, shadow.effectDistance);
-        var upDuration = SelectableTarget.colors.fadeDuration * (currentDistance / totalDistance);
+        var lostDistance = totalDistance - Vector2.Distance(Vector2.zero, shadow.effectDistance);
+        var upDuration = SelectableTarget.colors.fadeDuration * (lostDistance / totalDistance);
         var startDistance = shadow.effectDistance;
 
         while (shadow.effectDistance.x < baseDistances[shadow].x || shadow.effectDistance.y < baseDistances[shadow].y)

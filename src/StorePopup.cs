@@ -133,7 +133,7 @@ public class StorePopup : APPopupHandler
 
 		// IsRich is read before buying, so the first-purchase event is logged only when this buy
 		// is the first.
-		bool isFirstBuy = PriveLio.Store.UncleBill.IsRich;
+		bool hasBoughtBefore = PriveLio.Store.UncleBill.IsRich;
 
 		APSound.Play("btn", 1f);
 
@@ -180,7 +180,7 @@ public class StorePopup : APPopupHandler
 					});
 				}
 
-				if (!isFirstBuy)
+				if (!hasBoughtBefore)
 					DWATTHelper.logEvent("FIRST_BUY_LEVEL", DataContainer<Data.Root>.Data.gameData.record.currentLevelIndex + 1);
 
 				// Layout is refreshed so the ad-removal item disappears right after it is bought.

@@ -316,11 +316,11 @@ public class TutorialHandler : MonoBehaviour
     
     private IEnumerator CoTutorial()
     {
-        float deltaTime = 0;
+        float elapsed = 0;
         
         while (tutorialList.Count > 0)
         {
-            deltaTime = 0;
+            elapsed = 0;
             
             IsTutorial = true;
             curInfo = tutorialList.Dequeue();
@@ -345,8 +345,8 @@ public class TutorialHandler : MonoBehaviour
             // closeTime timer.
             while (!curInfo.isDone)
             {
-                deltaTime += Time.deltaTime;
-                if (curInfo.closeTime > 0 && curInfo.closeTime < deltaTime)
+                elapsed += Time.deltaTime;
+                if (curInfo.closeTime > 0 && curInfo.closeTime < elapsed)
                 {
                     NextTutorial();
                 }

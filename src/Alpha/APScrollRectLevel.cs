@@ -359,8 +359,8 @@ namespace Alpha
             var children = GetChildren(ref row);
 
             //동적생성시 col 인스턴스 못 사용함
-            var tmp = children.Count > colCount ? children.Count : colCount;
-            for (var i = 0; i < tmp; i++)
+            var max = children.Count > colCount ? children.Count : colCount;
+            for (var i = 0; i < max; i++)
             {
                 RectTransform cTrans = null;
                 if (i < children.Count)

@@ -13,9 +13,9 @@ public class MSRandom
 
     public MSRandom()
     {
-        var timeNowUTC = DateTime.Now.ToLocalTime();
+        var now = DateTime.Now.ToLocalTime();
         var origin = new DateTime(1970, 1, 1).ToLocalTime();
-        Seed = (long)(timeNowUTC - origin).TotalSeconds;
+        Seed = (long)(now - origin).TotalSeconds;
     }
 
     public MSRandom(long seed)
@@ -39,10 +39,10 @@ public class MSRandom
     public int GetUniqueIndex(int max) {
         string  adid = PriveLio.Profile.ADID;
 
-        byte[] name = Encoding.ASCII.GetBytes(adid);
+        byte[] adidBytes = Encoding.ASCII.GetBytes(adid);
 
         int sum = 0;
-        foreach (byte letter in name)
+        foreach (byte letter in adidBytes)
         {
             sum = sum + letter;
         }

@@ -159,7 +159,7 @@ public class JSONClass : JSONNode, IEnumerable
             builder = new StringBuilder(4096);
         // Indent is two spaces per nesting level plus one level. For example, prefix 0 gives 2
         // spaces and prefix 1 gives 4.
-        string tmp = new string(' ', (prefix + 1) * 2);
+        string indent = new string(' ', (prefix + 1) * 2);
         builder.Append("{ ");
         int cnt = 0;
         foreach (KeyValuePair<string, JSONNode> N in m_Dict)
@@ -168,11 +168,11 @@ public class JSONClass : JSONNode, IEnumerable
                 builder.Append(", ");
             cnt++;
 
-            builder.Append("\n" + tmp);
+            builder.Append("\n" + indent);
             builder.AppendFormat("\"{0}\": ", Escape(N.Key));
             N.Value.ToJSON(prefix + 1, builder);
         }
-        builder.Append("\n" + tmp + "}");
+        builder.Append("\n" + indent + "}");
         return builder;
     }
     public override void Serialize(System.IO.BinaryWriter aWriter)
