@@ -17,8 +17,6 @@ public class BgHandler : MonoBehaviour
     /// </summary>
     private void SetColliders()
     {
-        float diff = 0.1f;
-
         // Takes the top-left corner of the screen in world space. Its absolute x and y are half
         // the view's width and height.
         var cameraPoint = camera.ScreenToWorldPoint(new Vector3(0, camera.pixelHeight, camera.nearClipPlane));

@@ -109,7 +109,7 @@ public class CBlock : MonoBehaviour
             ShowDamageEffect();
             // Sprite tier comes from the share of the global max life left, e.g. life 3 of
             // blockMaxLife 12 passes 0.25.
-            SetSprite(GameManager.Instance.GetSpriteIndex((float)life / (float)GameManager.Instance.blockMaxLife));
+            SetSprite(GameManager.Instance.GetSpriteIndex((float)life / GameManager.Instance.blockMaxLife));
             if (life <= 0)
             {
                 // isRemove is set before RemoveBlock so neighbour scans in the same frame skip
@@ -253,8 +253,7 @@ public class CBlock : MonoBehaviour
         if(damageSpriteRenderer != null)
         {
             damageSpriteRenderer.gameObject.SetActive(false);
-            Color c = Color.white;
-            damageSpriteRenderer.color = c;
+            damageSpriteRenderer.color = Color.white;
         }
 
         // Rows above 7 are off the visible board, so they start hidden and have no collider.

@@ -363,9 +363,7 @@ public class EditPage : APPageHandler
         {
             var json = sr.ReadToEnd();
 
-            var levelData = JsonUtility.FromJson<LevelData>(json);
-
-            return levelData;
+            return JsonUtility.FromJson<LevelData>(json);
         }
     }
 

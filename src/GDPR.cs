@@ -70,7 +70,7 @@ public class GDPR : MonoBehaviour {
 						// The prefab is loaded once from Resources "GDPR" and cached in a static.
 						if ( prefab == null ) 
 							prefab = Resources.Load("GDPR", typeof(GameObject)) as GameObject;
-						GameObject singleton = Instantiate(prefab) as GameObject;						
+						GameObject singleton = Instantiate(prefab);						
 						_instance = singleton.GetComponent<GDPR>();                  
 					}               
 				}               

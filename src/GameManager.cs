@@ -239,22 +239,22 @@ public class GameManager : Alpha.Singleton<GameManager>
             case 10:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("ChangeBlock");
                 tile = gameObject.GetComponent<ChangeBlock>();
-                (tile as ChangeBlock).ChangeInfoPerTurn(1);
+                tile.ChangeInfoPerTurn(1);
                 break;
             case 11:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("ChangeBlock");
                 tile = gameObject.GetComponent<ChangeBlock>();
-                (tile as ChangeBlock).ChangeInfoPerTurn(0);
+                tile.ChangeInfoPerTurn(0);
                 break;
             case 12:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("FixedChangeBlock");
                 tile = gameObject.GetComponent<FixedChangeBlock>();
-                (tile as FixedChangeBlock).ChangeInfoPerTurn(1);
+                tile.ChangeInfoPerTurn(1);
                 break;
             case 13:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("FixedChangeBlock");
                 tile = gameObject.GetComponent<FixedChangeBlock>();
-                (tile as FixedChangeBlock).ChangeInfoPerTurn(0);
+                tile.ChangeInfoPerTurn(0);
                 break;
             case 14:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("BombBlock");
@@ -708,15 +708,11 @@ public class GameManager : Alpha.Singleton<GameManager>
 
     public CBlock GetBlock(int x, int y)
     {
-        CBlock tile = null;
-
         int index = y * width + x;
-        if (index < 0) return tile;
-        if (index >= blocks.Count) return tile;
+        if (index < 0) return null;
+        if (index >= blocks.Count) return null;
 
-        tile = blocks[index];
-
-        return tile;
+        return blocks[index];
     }
 
     /// <summary>

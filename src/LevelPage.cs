@@ -36,8 +36,7 @@ public class LevelPage : APPageHandler
     /// </summary>
     public void OnValueChanged(Vector2 value)
     {
-        float tValue = value.y - beforeScrollValue;
-        totalValue += tValue;
+        totalValue += value.y - beforeScrollValue;
         beforeScrollValue = value.y;
 
         if (Mathf.Abs(totalValue) >= levelHeight)
@@ -69,7 +68,6 @@ public class LevelPage : APPageHandler
 
             x = i % width;
             y = i / width;
-            var pos = cellDistance * y;
 
             w = ObjectPoolManager.Instance.GetObject<LevelWidget>(nameof(LevelWidget));
             if (w != null)

@@ -32,7 +32,7 @@ public class ObjectPoolManager : Alpha.Singleton<ObjectPoolManager>
             return null;
         }
 
-        var obj = GameObject.Instantiate(dicObjects[name]) as GameObject;
+        var obj = GameObject.Instantiate(dicObjects[name]);
 
         if(pool.ContainsKey(name))
         {

@@ -161,7 +161,7 @@ public class ResultPopup : APPopupHandler
 		}
         else
         {
-			rewardGetCount = (int)(DataContainer<Data.Root>.Data.gameData.record.currentLevelIndex - 11) / 15 + 2;
+			rewardGetCount = (DataContainer<Data.Root>.Data.gameData.record.currentLevelIndex - 11) / 15 + 2;
 			levelCount = 15;
 			beforeTotalCount = 10 + (rewardGetCount - 2) * 15;
 			totalCount = 10 + (rewardGetCount - 1) * 15;
@@ -241,7 +241,7 @@ public class ResultPopup : APPopupHandler
 		}
 		else
 		{
-			rewardGetCount = (int)(DataContainer<Data.Root>.Data.gameData.record.currentLevelIndex - 10) / 15 + 2;
+			rewardGetCount = (DataContainer<Data.Root>.Data.gameData.record.currentLevelIndex - 10) / 15 + 2;
 			levelCount = 15;
 			beforeTotalCount = 10 + (rewardGetCount - 2) * 15;
 			totalCount = 10 + (rewardGetCount - 1) * 15;

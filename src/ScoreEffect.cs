@@ -25,9 +25,7 @@ public class ScoreEffect : MonoBehaviour
     /// </summary>
     public void Show(int score, Vector3 pos)
     {
-        var clr = UnityEngine.Color.white;
-
-        scoreText.color = clr;
+        scoreText.color = UnityEngine.Color.white;
         scoreText.text = string.Format("{0}", score);
         myTransform.position = new Vector3(pos.x, pos.y + 0.1f, pos.z);
 

@@ -109,7 +109,7 @@ public class TERMS : MonoBehaviour
         }
 
         GameObject origin = Resources.Load("TERMS", typeof(GameObject)) as GameObject;
-        GameObject go = Instantiate(origin) as GameObject;
+        GameObject go = Instantiate(origin);
 
         instance = go.GetComponent<TERMS>();
     

@@ -47,9 +47,7 @@ public class MSRandom
             sum = sum + letter;
         }
 
-        int index = sum % max;
-
-        return index;
+        return sum % max;
     }
 
     public int Next(int min, int max)
