@@ -90,12 +90,12 @@ public class Ball : MonoBehaviour
             randomValue = Random.Range(0, 81);
             // randomValue / 180 is integer division, so the angle is 0 for 0–179 and 1 for
             // 180–360. That subtracts cos 0 = 1 or cos π = -1 from x.
-            direction.x -= Mathf.Cos(randomValue / 180 * 3.1415927f);
+            direction.x -= Mathf.Cos(randomValue / 180 * Mathf.PI);
         }
         else
         {
             randomValue = Random.Range(280, 361);
-            direction.x -= Mathf.Cos(randomValue / 180 * 3.1415927f);
+            direction.x -= Mathf.Cos(randomValue / 180 * Mathf.PI);
         }
         // Forces the vertical direction upward while keeping the speed.
         direction.y = Mathf.Abs(direction.y);

@@ -35,7 +35,7 @@ public class BallAddBlock : CBlock
     {
         base.MoveDown();
         // Height -5 is where item blocks are removed without being collected.
-        if(Height == -5)
+        if(Height == GAMEOVER_HEIGHT)
         {
             isRemove = true;
             GameManager.Instance.RemoveBlock(this);

@@ -33,8 +33,8 @@ public class BombBlock : CBlock
             // the row.
             int curIndex = ((Height + 5) * GameManager.Instance.Width) + x;
             int rowStartIndex = curIndex - (curIndex % GameManager.Instance.Width);
-            // Scans 11 slots from the row start, which assumes Width is 11.
-            for (var i = rowStartIndex; i < rowStartIndex + 11; ++i)
+            // Scans the whole row from its first slot.
+            for (var i = rowStartIndex; i < rowStartIndex + GameManager.Instance.Width; ++i)
             {
                 target = GameManager.Instance.Slots[i].Block;
 

@@ -37,7 +37,7 @@ public class BoosterBlock : CBlock
     public override void MoveDown()
     {
         base.MoveDown();
-        if(Height == -5)
+        if(Height == GAMEOVER_HEIGHT)
         {
             isRemove = true;
             GameManager.Instance.RemoveBlock(this);

@@ -67,7 +67,7 @@ public class ColumnHitBlock : CBlock
         {
             base.MoveDown();
             // An unused item that reaches the bottom row is removed instead of ending the game.
-            if(Height == -5)
+            if(Height == GAMEOVER_HEIGHT)
             {
                 isRemove = true;
                 GameManager.Instance.RemoveBlock(this);

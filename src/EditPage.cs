@@ -46,7 +46,7 @@ public class EditPage : APPageHandler
 
     private int height = 11;
 
-    public static int selectType = 0;
+    public static int selectType = (int)TileType.NORMAL;
 
     /// <summary>
     /// Average life of counted blocks, skipping special and empty tile types; integer division
@@ -108,7 +108,7 @@ public class EditPage : APPageHandler
 
         height = 11;
 
-        selectType = 0;
+        selectType = (int)TileType.NORMAL;
 
         rewardCount = 0;
 

@@ -40,8 +40,8 @@ public class EditTile : MonoBehaviour
         isRemove = false;
         baseLife = life;
         textLife.text = string.Format("{0}", life);
-        // Type -1 marks the tile as removed and tints it red.
-        if (type != -1)
+        // NONE marks the tile as removed and tints it red.
+        if (type != (int)TileType.NONE)
         {
             spriteRenderer.color = Color.white;
         }
@@ -71,8 +71,8 @@ public class EditTile : MonoBehaviour
         }
         if (!isRemove)
         {
-            // Types 12 and 13 are tinted blue unless the tile is removed.
-            if (type == 13 || type == 12)
+            // Fixed change blocks are tinted blue unless the tile is removed.
+            if (type == (int)TileType.FCC || type == (int)TileType.FCO)
             {
                 spriteRenderer.color = Color.blue;
             }
@@ -98,12 +98,12 @@ public class EditTile : MonoBehaviour
             if (Input.GetMouseButton(0))
             {
                 timeSinceEdit = 0.0f;
-                // Left-click on a removed tile restores it as type 0, not as the selected type.
+                // Left-click on a removed tile restores it as NORMAL, not as the selected type.
                 if (isRemove)
                 {
                     isRemove = false;
                     spriteRenderer.color = Color.white;
-                    ChangeType(0);
+                    ChangeType((int)TileType.NORMAL);
                 }
                 else if (EditPage.selectType != tileData.type)
                 {
@@ -128,7 +128,7 @@ public class EditTile : MonoBehaviour
         {
             isRemove = true;
             spriteRenderer.color = Color.red;
-            ChangeType(-1);
+            ChangeType((int)TileType.NONE);
         }
     }
 }

@@ -68,7 +68,7 @@ public class EditorManager : MonoBehaviour
 
             tile.gameObject.transform.localPosition = new Vector3(x*0.4f - 1.7f, y*0.4f, 0);
 
-            tile.Init(0, 10);
+            tile.Init((int)TileType.NORMAL, 10);
 
             tileList.Add(tile);
         }
@@ -189,7 +189,7 @@ public class EditorManager : MonoBehaviour
 
                 tile.gameObject.transform.localPosition = new Vector3(x * 0.4f - 1.7f, y * 0.4f, 0);
 
-                tile.Init(0, 10);
+                tile.Init((int)TileType.NORMAL, 10);
 
                 tileList.Add(tile);
             }

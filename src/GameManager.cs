@@ -192,79 +192,79 @@ public class GameManager : Alpha.Singleton<GameManager>
 
         switch (tileData.type)
         {
-            case -1:
+            case (int)TileType.NONE:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("EmptyBlock");
                 tile = gameObject.GetComponent<EmptyBlock>();
                 break;
-            case 0: //BoxBlock
+            case (int)TileType.NORMAL: //BoxBlock
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("BoxBlock");
                 tile = gameObject.GetComponent<BoxBlock>();
                 break;
-            case 1: //LDBlock
+            case (int)TileType.LD: //LDBlock
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("LDBlock");
                 tile = gameObject.GetComponent<LDBlock>();
                 break;
-            case 2: //LUBlock
+            case (int)TileType.LU: //LUBlock
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("LUBlock");
                 tile = gameObject.GetComponent<LUBlock>();
                 break;
-            case 3: //RDBlock
+            case (int)TileType.RD: //RDBlock
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("RDBlock");
                 tile = gameObject.GetComponent<RDBlock>();
                 break;
-            case 4: //RUBlock
+            case (int)TileType.RU: //RUBlock
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("RUBlock");
                 tile = gameObject.GetComponent<RUBlock>();
                 break;
-            case 5: //RowHit
+            case (int)TileType.ROWHIT: //RowHit
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("RowHitBlock");
                 tile = gameObject.GetComponent<RowHitBlock>();
                 break;
-            case 6: //ColumnHit
+            case (int)TileType.COLUMNHIT: //ColumnHit
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("ColumnHitBlock");
                 tile = gameObject.GetComponent<ColumnHitBlock>();
                 break;
-            case 7: //MoveUp
+            case (int)TileType.MOVEUP: //MoveUp
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("MoveUpBlock");
                 tile = gameObject.GetComponent<MoveUpBlock>();
                 break;
-            case 8:
+            case (int)TileType.FIXED:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("FixedBlock");
                 tile = gameObject.GetComponent<FixedBlock>();
                 break;
-            case 9:
+            case (int)TileType.INFINITYFIXED:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("InfinityFixedBlock");
                 tile = gameObject.GetComponent<InfinityFixedBlock>();
                 break;
-            case 10:
+            case (int)TileType.CO:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("ChangeBlock");
                 tile = gameObject.GetComponent<ChangeBlock>();
                 tile.ChangeInfoPerTurn(1);
                 break;
-            case 11:
+            case (int)TileType.CC:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("ChangeBlock");
                 tile = gameObject.GetComponent<ChangeBlock>();
                 tile.ChangeInfoPerTurn(0);
                 break;
-            case 12:
+            case (int)TileType.FCO:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("FixedChangeBlock");
                 tile = gameObject.GetComponent<FixedChangeBlock>();
                 tile.ChangeInfoPerTurn(1);
                 break;
-            case 13:
+            case (int)TileType.FCC:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("FixedChangeBlock");
                 tile = gameObject.GetComponent<FixedChangeBlock>();
                 tile.ChangeInfoPerTurn(0);
                 break;
-            case 14:
+            case (int)TileType.BOMB:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("BombBlock");
                 tile = gameObject.GetComponent<BombBlock>();
                 break;
-            case 15:
+            case (int)TileType.BALLADD:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("BallAddBlock");
                 tile = gameObject.GetComponent<BallAddBlock>();
                 break;
-            case 16:
+            case (int)TileType.BOOSTER:
                 gameObject = Alpha.Singleton<ObjectPoolManager>.Instance.GetObject("BoosterBlock");
                 tile = gameObject.GetComponent<BoosterBlock>();
                 break;
@@ -354,14 +354,14 @@ public class GameManager : Alpha.Singleton<GameManager>
 
         for (int i = 0; i < removeBlocks.Count; i++)
         {
-            if (removeBlocks[i].Height <= -5)
+            if (removeBlocks[i].Height <= CBlock.GAMEOVER_HEIGHT)
             {
                 State = STATE.GAMEOVER;
                 if (OnGameResult != null)
                     OnGameResult(false, 0);
                 break;
             }
-            else if (removeBlocks[i].Height <= -4)
+            else if (removeBlocks[i].Height <= CBlock.WARNING_HEIGHT)
             {
                 Alpha.APSound.Play("warning", false);
                 warning.SetActive(true);
@@ -601,7 +601,7 @@ public class GameManager : Alpha.Singleton<GameManager>
                 if(slotIndex < slots.Count)  //5 * 11 = 55 layered -5 부터 6까지 총 12줄//하드코딩
                     slots[slotIndex].Block = cBlock;
             }
-            if (levelData.tiles[i].type == 16) boosterCount++;//BoosterBlock
+            if (levelData.tiles[i].type == (int)TileType.BOOSTER) boosterCount++;
         }
 
 
@@ -734,7 +734,7 @@ public class GameManager : Alpha.Singleton<GameManager>
         if (rate >= 0.5834f && rate <= 0.6667f) return 8;
         if (rate >= 0.6668f && rate <= 0.75f) return 9;
         if (rate >= 0.7501f && rate <= 0.8333f) return 10;
-        if (rate >= 0.8334f && rate <= 0.9167f) return width; //하드코딩
+        if (rate >= 0.8334f && rate <= 0.9167f) return 11; //하드코딩
         if (rate >= 0.9168f && rate <= 1) return 12;
         return 1;
     }

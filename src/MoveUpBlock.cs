@@ -48,7 +48,7 @@ public class MoveUpBlock : CBlock
         else
         {
             base.MoveDown();
-            if(Height == -5)
+            if(Height == GAMEOVER_HEIGHT)
             {
                 isRemove = true;
                 GameManager.Instance.RemoveBlock(this);

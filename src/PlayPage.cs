@@ -69,9 +69,9 @@ public class PlayPage : APPageHandler
                 {
                     // Records only the first level ever revived. The key is kept in PlayerPrefs,
                     // so it is never logged again.
-                    if (!PlayerPrefs.HasKey("FIRST_REVIVAL_LEVEL"))
+                    if (!PlayerPrefs.HasKey(RevivalPopup.FIRST_REVIVAL_LEVEL))
                     {
-                        PlayerPrefs.SetInt("FIRST_REVIVAL_LEVEL", currentLevelData.index + 1);
+                        PlayerPrefs.SetInt(RevivalPopup.FIRST_REVIVAL_LEVEL, currentLevelData.index + 1);
                         PlayerPrefs.Save();
 
                         GARLATORHelper.logEvent("FIRST_REVIVAL_LEVEL", (currentLevelData.index + 1));

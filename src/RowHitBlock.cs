@@ -36,8 +36,8 @@ public class RowHitBlock : CBlock
         int slotIndex = (this.Height + 5) * GameManager.Instance.Width + x;
         // Rounds down to the first slot of this row, e.g. with Width 11, index 25 gives 22.
         int rowStartIndex = slotIndex - (slotIndex % GameManager.Instance.Width);
-        // Covers a fixed 11 slots from the row start.
-        for(int i = rowStartIndex; i < rowStartIndex + 11; ++i)
+        // Covers the whole row from its first slot.
+        for(int i = rowStartIndex; i < rowStartIndex + GameManager.Instance.Width; ++i)
         {
             _block = GameManager.Instance.Slots[i].Block;
             if(_block == null)
@@ -69,7 +69,7 @@ public class RowHitBlock : CBlock
         else
         {
             base.MoveDown();
-            if(Height == -5)
+            if(Height == GAMEOVER_HEIGHT)
             {
                 isRemove = true;
                 GameManager.Instance.RemoveBlock(this);
