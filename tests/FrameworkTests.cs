@@ -1,4 +1,4 @@
-// Jobs 16-22: level editor, sound, reminders, pages and popups, paged level grid, JSON, random.
+// Level editor, sound, reminders, pages and popups, paged level grid, JSON, random.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,7 +42,7 @@ namespace Tests
             show.Split('\n').First(l => l.StartsWith(string.Format("edit {0,2} [", y))).TrimEnd();
 
         [Fact]
-        public void Job16_EditorBuildsPaintsSavesAndPlaysALevel()
+        public void EditorBuildsPaintsSavesAndPlaysALevel()
         {
             using var t = Editor("@");
             t.Run("set inputHeight.text 2", "call EditPage.OnClickMakeBoard", "set inputLife.text 4",
@@ -117,7 +117,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job17_SoundPlaysClipsFromResourcesAndSavesItsSwitches()
+        public void SoundPlaysClipsFromResourcesAndSavesItsSwitches()
         {
             using var t = new TestGame();
             t.Run("wait 1.5");
@@ -172,7 +172,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job18_PauseSchedulesThirtyDailyRemindersAndResumeClearsThem()
+        public void PauseSchedulesThirtyDailyRemindersAndResumeClearsThem()
         {
             using var t = new TestGame();
             t.Run("wait 1.5");
@@ -224,7 +224,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job19_PageFadeHooksAndSlidingPopupsWithCloseCallbacks()
+        public void PageFadeHooksAndSlidingPopupsWithCloseCallbacks()
         {
             using var t = new TestGame();
             t.Run("wait 1.5", "restart", "wait 1.5");
@@ -278,7 +278,7 @@ namespace Tests
             Enumerable.Range(0, 6).Select(l => p + ":" + l + " Level").Prepend("page " + p + " Page " + p);
 
         [Fact]
-        public void Job20_LevelGridBuildsPagesOfRowsAndColumnsAndReportsThem()
+        public void LevelGridBuildsPagesOfRowsAndColumnsAndReportsThem()
         {
             using var t = new TestGame();
             t.Run("wait 1.5");
@@ -312,7 +312,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job21_JsonParsesReadsWritesAndSerializes()
+        public void JsonParsesReadsWritesAndSerializes()
         {
             var root = JSON.Parse("{\"name\":\"brick\",\"level\":12,\"speed\":1.5,\"on\":true,\"rows\":[[1,2],[3]],\"pos\":{\"x\":-2}}");
             Assert.Equal(("brick", 12, 1.5f, true), (root["name"].Value, root["level"].AsInt, root["speed"].AsFloat, root["on"].AsBool));
@@ -359,7 +359,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job22_RandomSeededSequenceRangeAndAdIdIndex()
+        public void RandomSeededSequenceRangeAndAdIdIndex()
         {
             var r = new MSRandom(1);
             Assert.Equal(new[] { 41, 18467, 6334, 26500, 19169 }, Enumerable.Range(0, 5).Select(_ => r.Next()).ToArray());

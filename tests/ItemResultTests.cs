@@ -1,4 +1,4 @@
-// Jobs 8 (items), 10 (result), 11 (revival), 12 (store) and the rules they rest on.
+// Items, result, revival, store and the rules they rest on.
 // Levels are opened from data set A on a second launch (level 1's tutorial blocks items).
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 5 (play a level), 6 (joystick aim), 7 (special blocks), 9 (tutorials) and the rules they rest on.
+// Playing a level, joystick aim, special blocks, tutorials and the rules they rest on.
 // Special blocks run on small levels built here; a straight-up shot (slider at 90) from the centre
 // flies up column 5 and lands back at x = 0, so each turn is the same.
 using System;
@@ -60,7 +60,7 @@ namespace Tests
 
         static T Field<T>(object o, string name) where T : class => Scenes.Field<T>(o, name);
 
-        // ---- job 5 -----------------------------------------------------------------------------
+        // ---- play a level -----------------------------------------------------------------------
 
         [Fact]
         public void PlayLevelOne_DragAimsReleaseShootsAndTheBoardMovesDown()
@@ -92,7 +92,7 @@ namespace Tests
             Assert.All(GameManager.Instance.BallList, b => Assert.Equal(end.x, b.transform.position.x, 3));
         }
 
-        // ---- job 6 -----------------------------------------------------------------------------
+        // ---- joystick ---------------------------------------------------------------------------
 
         [Fact]
         public void Joystick_SliderAimsReleaseOverItShootsReleaseOutsideRecentres()
@@ -116,7 +116,7 @@ namespace Tests
             Assert.Contains("row  1: 5:NORMAL/47", o);                             // each of 3 balls hit once
         }
 
-        // ---- job 7 -----------------------------------------------------------------------------
+        // ---- special blocks ---------------------------------------------------------------------
 
         [Fact]
         public void RowHitHitsItsRow_BombClearsOrdinaryBlocksOfItsRow_FixedStays()
@@ -184,7 +184,7 @@ namespace Tests
             Assert.Contains("flying 4", o);
         }
 
-        // ---- job 9 -----------------------------------------------------------------------------
+        // ---- tutorials --------------------------------------------------------------------------
 
         [Fact]
         public void LevelOneTutorial_StepsHandAndBackKey()

@@ -1,4 +1,4 @@
-// Jobs 1-4, 13-15: consent, start-up, level page, update notice and daily reward, settings, how to
+// Consent, start-up, level page, update notice and daily reward, settings, how to
 // play, quit; then the rules they rest on (consent branches, first vs later run, reward cycle).
 using System;
 using System.Linq;
@@ -36,10 +36,10 @@ namespace Tests
 
         static string Popups(TestGame t) => t.Show().Split('\n')[0];
 
-        // ---- one test per job ----
+        // ---- one test per feature ----
 
         [Fact]
-        public void Job1_EuConsentTakesTwoContinuesThenPlayLoads()
+        public void EuConsentTakesTwoContinuesThenPlayLoads()
         {
             using var t = new TestGame(locale: "de-DE");
             Assert.Contains("screen GDPR: textA", t.Run("wait 1", "show"));
@@ -53,7 +53,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job2_StartUpSavesDataSetStartsAdsAndRoutesRuns()
+        public void StartUpSavesDataSetStartsAdsAndRoutesRuns()
         {
             using var t = new TestGame();
             PlayerPrefs.SetString(Adid, "9");   // 57 % 10 = 7: set B
@@ -70,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job3_LevelPageShowsSnakeRowsAndOpensUnlockedOnly()
+        public void LevelPageShowsSnakeRowsAndOpensUnlockedOnly()
         {
             using var t = new TestGame();
             ToLevelPage(t, unlocked: 1, level1Stars: 2);
@@ -94,7 +94,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job4_UpdateNoticeOnceThenDailyReward()
+        public void UpdateNoticeOnceThenDailyReward()
         {
             using var t = new TestGame();
             t.Run("wait 1.5");
@@ -110,7 +110,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_LevelSettingsSaveSoundPushAndOpenLinks()
+        public void LevelSettingsSaveSoundPushAndOpenLinks()
         {
             using var t = new TestGame();
             ToLevelPage(t);
@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_HowToPlayPagesCountAndReopenAtFirst()
+        public void HowToPlayPagesCountAndReopenAtFirst()
         {
             using var t = new TestGame();
             ToLevelPage(t);
@@ -151,7 +151,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job15_QuitGivesUpRoundOrQuitsApp()
+        public void QuitGivesUpRoundOrQuitsApp()
         {
             using var t = new TestGame();
             ToLevelPage(t, unlocked: 1);
