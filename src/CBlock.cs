@@ -35,7 +35,7 @@ public class CBlock : MonoBehaviour
     /// Counter rather than flag: each SetFixedLine(true) must be matched by a SetFixedLine(false),
     /// and SetInfo resets it to 0.
     /// </summary>
-    protected int isFixedLine = 0; 
+    protected int fixedLineCount = 0; 
     protected TileType tileType = TileType.NONE;
     public TileType TT { get { return tileType; } }
 
@@ -68,11 +68,11 @@ public class CBlock : MonoBehaviour
     {
         if(isFixedLine)
         {
-            ++this.isFixedLine;
+            ++this.fixedLineCount;
         }
         else
         {
-            --this.isFixedLine;
+            --this.fixedLineCount;
         }
     }
 
@@ -159,7 +159,7 @@ public class CBlock : MonoBehaviour
         tileType = (TileType)tileData.type;
         textLife.text = string.Format("{0}", life);
         isRemove = false;
-        isFixedLine = 0;
+        fixedLineCount = 0;
     }
 
     /// <summary>
